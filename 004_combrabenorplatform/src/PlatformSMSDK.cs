@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using System.Collections;
+
+namespace com.brabenor.platform
+{
+    /// <summary>
+    /// Adapter for the SMSDK channel. InitPlatform adds only the app id and key, both as strings.
+    /// Every other hook leaves ji untouched.
+    /// </summary>
+    class PlatformSMSDK : IPlatformInstance
+	{
+        public void InitPlatform(IDictionary ji)
+        {
+            PlatformConfig pc = PlatformFactory.config;
+            string appid = pc.GetValue("SMSDK_APP_ID");
+            string key = pc.GetValue("SMSDK_APP_KEY");
+            // The id is passed unparsed, so a non-numeric value is not caught here.
+            JSONInput.Add(ji, InputKey.PlatformId, appid);
+            JSONInput.Add(ji, InputKey.AppKey, key);
+        }
+
+        public void Login(IDictionary ji)
+        {
+        }
+        public void Logout(IDictionary ji)
+        {
+        }
+        public void MoreGame(IDictionary ji)
+        {
+        }
+        public void Pay(IDictionary ji,Payorder order)
+        {
+        }
+
+        public string GetClassName()
+        {
+            return "com.brabenor.platform.SMSDK";
+        }
+
+        public int GetPlatformType()
+        {
+            // Numeric type for this channel; keep it distinct from the other adapters' values.
+            return 26;
+        }
+
+        public Dictionary<PlatformFeature, object> GetConfig(Dictionary<PlatformFeature, object> config)
+        {
+            // Returns the caller's dictionary unchanged.
+            return config;
+        }
+
+        public void PayPrepare(IDictionary ji)
+        {
+        }
+        public void SetUserData(IDictionary ji)
+        {
+        }
+
+        public void GetUserData(IDictionary ji)
+        {
+        }
+
+        public void Exit(IDictionary ji)
+        {
+        }
+
+        public void Quit(IDictionary ji)
+        {
+        }
+
+        public void CallEvent(IDictionary ji)
+        {
+        }
+	}
+}

@@ -1,0 +1,12 @@
+namespace AnimationOrTween
+{
+    /// <summary>
+    /// What to do when the target object is disabled.
+    /// </summary>
+    public enum EnableCondition
+    {
+        DoNothing,
+        EnableThenPlay,
+        IgnoreDisabledState
+    }
+}
