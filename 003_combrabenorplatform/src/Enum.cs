@@ -34,7 +34,30 @@ namespace com.brabenor.platform
         User_Config,
         Release,
         Platform_Configs,
-        Platform
+        Platform,
+        Appid,
+        AppKey,
+        AppEx,
+        AppName,
+        PlatformId,
+        PlatformCode,
+        Params1,
+        Params2,
+        Payurl_Weixin,
+        PayIcc,
+        OrderNo,
+        RoleID,
+        TelPay,
+        Game,
+        Platform_Check,
+        MultiplePlatforms,
+        Ios_Appid,
+        Ios_Client_Secret,
+        Ios_Client_ID,
+        Push_SERVER,
+        AS_UserName,
+        UnityObject,
+        OPERATE
     }
 
     /// <summary>
@@ -50,6 +73,9 @@ namespace com.brabenor.platform
         Event_Type,
         Event_EX,
         Pay_Type,
+        // The number is also the type code of the link messages UrlRecieve accepts.
+        UrlType,
+        pay_type
     }
 
     public enum PlatformEvent
@@ -57,7 +83,8 @@ namespace com.brabenor.platform
         Login,
         Logout,
         Pay,
-        Event
+        Event,
+        ChangeAccount
     }
     /// <summary>
     /// Names match the keys read from the plugin's config JSON.
@@ -73,7 +100,16 @@ namespace com.brabenor.platform
         ExitEnable,
         Quit,
         Login_Lock,
-        Pay_Lock
+        Pay_Lock,
+        LoginType,
+        PayByPlatform,
+        LandScape,
+        UserData,
+        Records,
+        Facebook,
+        PayPrepare,
+        Share,
+        ShowWaitingWhenPayBegin
     }
 
     /// <summary>
@@ -88,7 +124,14 @@ namespace com.brabenor.platform
         MSDK,
         YJ,
         YJSingle,
-        YJ_EX
+        YJ_EX,
+        NoThird,
+        THIRD,
+        ACCOUNT,
+        WeiXin,
+        WeiXin_MobileAccount,
+        Activate,
+        MobileAccount
     }
 
     public enum PlatformPayType

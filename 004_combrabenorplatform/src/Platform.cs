@@ -54,6 +54,9 @@ namespace com.brabenor.platform
         Yijie,
         ZhiJian,
         HX1862,
-        Multiple
+        Multiple,
+        UnityPay,
+        // The first member's ordinal, which PlatformYJ reports as its type.
+        YJ = BELVADEX
     }
 }

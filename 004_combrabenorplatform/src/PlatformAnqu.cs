@@ -12,9 +12,9 @@ namespace com.brabenor.platform
             string anqu_ex = pf_config.GetValue("Anqu_App_Ex");
             JSONInput.Add(ji, InputKey.AppEx, anqu_ex);
             System.Collections.IDictionary app_pf = new Dictionary<string, object>();
-            app_pf.Add(InputKey.Appid, (int)Platform.YJ);
+            JSONInput.Add(app_pf, InputKey.Appid, (int)Platform.YJ);
             // Game must already be in the request before InitPlatform.
-            app_pf.Add(InputKey.Game, JSONOutput.Get<string>(ji, InputKey.Game));
+            JSONInput.Add(app_pf, InputKey.Game, JSONOutput.Get<string>(ji, InputKey.Game));
             JSONInput.Add(ji, "Applestore", JSONInput.GetText(app_pf));
         }
 

@@ -18,9 +18,9 @@ namespace com.brabenor.platform
             // "Applestore".
             System.Collections.IDictionary app_pf = new Dictionary<string, object>();
             // The app id in this record is the YJ platform number, not this channel's own.
-            app_pf.Add(InputKey.Appid, (int)Platform.YJ);
+            JSONInput.Add(app_pf, InputKey.Appid, (int)Platform.YJ);
             // Reads Game from the request, so the caller must set Game before InitPlatform runs.
-            app_pf.Add(InputKey.Game, JSONOutput.Get<string>(ji, InputKey.Game));
+            JSONInput.Add(app_pf, InputKey.Game, JSONOutput.Get<string>(ji, InputKey.Game));
             JSONInput.Add(ji, "Applestore", JSONInput.GetText(app_pf));
         }
         public void Login(System.Collections.IDictionary ji) { }

@@ -21,7 +21,7 @@ namespace com.brabenor.platform
             input.Add("Ali_Partner", parter);
             input.Add("Ali_Seller", seller);
             // Params1 here holds the Ali server address.
-            input.Add(InputKey.Params1, serverurl);
+            JSONInput.Add(input, InputKey.Params1, serverurl);
             input.Add("Weixin_ID", wxappid);
         }
 
