@@ -134,6 +134,16 @@ namespace com.brabenor.platform
         MobileAccount
     }
 
+    /// <summary>
+    /// Third-party account chosen on the login view, sent as the login type.
+    /// </summary>
+    public enum ThirdPlatform
+    {
+        NULL,
+        QQ,
+        WEIXIN
+    }
+
     public enum PlatformPayType
     {
         PAY_DIRECT,

@@ -8,6 +8,21 @@ using UnityEngine;
 public static class WeixinShare
 {
 
+    // Sent as OPERATE: what is shared.
+    public enum SHARE_TYPE
+    {
+        Text,
+        Image,
+        Url
+    }
+
+    // Sent as Share_Type: the WeChat scene, a chat (Session) or the moments feed (Friends).
+    public enum SHARE_WECHAT_TYPE
+    {
+        Session,
+        Friends
+    }
+
     private static AndroidJavaObject weixin_share;
 
     public static void Init(string app_id)

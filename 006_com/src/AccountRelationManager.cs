@@ -254,7 +254,7 @@ public class AccountRelationManager : RelationManager
 
     public void LoginThird(ResultLogin res)
     {
-        if (res.code == Result.Code.OK)
+        if (res.code == Result.Code.RES_CODE_NO_ERROR)
         {
             DataManager.Get<EventManager<ShareEvent>>("event_share").CallEvent(ShareEvent.Connecting, true);
             Dictionary<string, object> dic = new Dictionary<string, object>();

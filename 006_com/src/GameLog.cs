@@ -160,10 +160,9 @@ public class GameLog
 
     private void ParseGameResult (Dictionary<string, object> dic)
     {
-        // A "win" of "1" maps to enum value 0; anything else maps to 1. The good-side text is
-        // printed only when the result equals Victory.Win.
+        // A "win" of "1" maps to enum value 0 (Good); anything else maps to 1 (Wolf).
         GameResult.Victory victory = (GameResult.Victory)((string)dic["win"] == "1" ? 0 : 1);
-        if (victory == GameResult.Victory.Win)
+        if (victory == GameResult.Victory.Good)
         {
             GetCurrRound ().AddStep (new Step ("好人胜利"));
         }

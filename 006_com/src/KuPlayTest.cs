@@ -62,15 +62,15 @@ public class KuPlayTest : MonoBehaviour
             case State.Inited:
                 if (GUI.Button(new Rect(0, 0, 200, 100), "Enter Chanel 320x320"))
                 {
-                    EnterRoom("1503545986019_3", KuPlay.MediaType.Video);
+                    EnterRoom("1503545986019_3", KuPlay.MediaType.Video_320x320);
                     }
                 if (GUI.Button(new Rect(0, 100, 200, 100), "Enter Chanel 360x640"))
                 {
-                    EnterRoom("1503545986019_3", KuPlay.MediaType.Video2);
+                    EnterRoom("1503545986019_3", KuPlay.MediaType.Vedio_360x640);
                 }
                 if (GUI.Button(new Rect(0, 200, 200, 100), "Enter Chanel Audio"))
                 {
-                    EnterRoom("1503545986019_3", KuPlay.MediaType.Audio);
+                    EnterRoom("1503545986019_3", KuPlay.MediaType.Voice);
                 }
                 break;
             case State.Room:

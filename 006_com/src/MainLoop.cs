@@ -72,9 +72,9 @@ public static class MainLoop
         DataManager.Get<EventManager<ShareEvent>>("event_share").CallEvent(ShareEvent.Loading, new object[] { true });
         yield return new WaitForSeconds(0.1f);
         MatchResult result = DataManager.Get<MatchResult>("match_result");
-        // Only the Normal view loads the "lrs01" level; other modes start the match in the current
+        // Only the Avatar view loads the "lrs01" level; other modes start the match in the current
         // level.
-        if (result.mode.view == ModeScene.Normal)
+        if (result.mode.view == MatchMode.View.Avatar)
         {
             AsyncOperation _async = Application.LoadLevelAsync("lrs01");
             yield return _async;

@@ -5,6 +5,9 @@ using com.brabenor.tool;
 public static class MessageTool
 {
 	public const string Tag = "MessageTool";
+	// A pick of INVALID means no seat picked yet; INVALID_CANCEL means the pick was waived.
+	public const int INVALID = -1;
+	public const int INVALID_CANCEL = -2;
 	/// <summary>
 	/// A null callback gets a default one that only destroys the box, so the box can always be
 	/// dismissed.

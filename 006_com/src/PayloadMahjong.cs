@@ -3,7 +3,6 @@ using com.brabenor.platform;
 using com.brabenor.tool;
 using com.brabenor.logic;
 using com.brabenor.socket;
-using Platform;
 
 public class PayloadMahjong : PayloadProtocol
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Platform;
 using UnityEngine;
 using com.brabenor;
 using com.priroria;

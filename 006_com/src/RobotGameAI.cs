@@ -4,7 +4,7 @@ using com.brabenor.tool;
 using com.telsaren.wolf;
 using System.Collections.Generic;
 using com.telsaren.wolf.data;
-using com.telsaren.wolf.WolfGame;
+using static com.telsaren.wolf.WolfGame;
 
 /// <summary>
 /// Test robot for one seat. It picks random legal moves from table notifications and keeps its own

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using com.brabenor.tool;
 using com.brabenor.platform;
-using Platform;
 using UnityEngine;
 using System.IO;
 

@@ -138,7 +138,7 @@ public static class StringTool
         return string.Format("{0}:{1}", num2, num3);
     }
 
-    internal static string Format(string p)
+    internal static string Format(this string p)
     {
         if (string.IsNullOrEmpty(p))
         {
@@ -212,7 +212,7 @@ public static class StringTool
         return buf.ToString();
     }
 
-    internal static bool IsNullOrEmpty(string str)
+    internal static bool IsNullOrEmpty(this string str)
     {
         // The literal text "null" in any letter case counts as empty too.
         if (string.IsNullOrEmpty(str) || string.Equals(str, "null", StringComparison.CurrentCultureIgnoreCase))

@@ -10,7 +10,7 @@ namespace com.brabenor.tool
         /// Returns default(T) when the key is absent, so callers cannot tell a missing key from a
         /// stored default; a present value of the wrong type throws on the cast.
         /// </summary>
-        public static T GetValue<T>(IDictionary dic ,Object key) 
+        public static T GetValue<T>(this IDictionary dic ,Object key) 
         {
             if(dic.Contains(key))
             {
@@ -45,7 +45,7 @@ namespace com.brabenor.tool
             return result;
         }
 
-        public static bool IsInList(IList list ,Object value)
+        public static bool IsInList(this IList list ,Object value)
         {
             bool is_in = false;
             for (int i = list.Count - 1; i >= 0; i--)

@@ -15,6 +15,10 @@ namespace com.brabenor.tool {
             dic.Add(key, value);
         }
 
+        public static void Set<T>(string key, T value) {
+            Set(key, (object)value);
+        }
+
         public static T Get<T>(string key) {
             return CollectionTool.GetValue<T>(dic, key);
         }

@@ -221,6 +221,20 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The scene's root objects.</summary>
+        public static List<GameObject> Roots()
+        {
+            List<GameObject> roots = new List<GameObject>();
+            foreach (GameObject go in SceneObjects())
+            {
+                if (go.transform.parent == null)
+                {
+                    roots.Add(go);
+                }
+            }
+            return roots;
+        }
+
         internal static void Register(GameObject go)
         {
             objects.Add(go);

@@ -287,30 +287,39 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Plays nothing: a clip counts as playing while it loops or for its length.</summary>
     public class AudioSource : Behaviour
     {
+        bool started;
+        float start_time;
+
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
         public bool mute { get; set; }
         public float pitch { get; set; } = 1f;
         public bool playOnAwake { get; set; }
-        public bool isPlaying { get; private set; }
         public float time { get; set; }
+
+        public bool isPlaying
+        {
+            get { return started && clip != null && (loop || Time.realtimeSinceStartup - start_time < clip.length); }
+        }
 
         public void Play()
         {
-            isPlaying = clip != null;
+            started = true;
+            start_time = Time.realtimeSinceStartup;
         }
 
         public void Stop()
         {
-            isPlaying = false;
+            started = false;
         }
 
         public void Pause()
         {
-            isPlaying = false;
+            started = false;
         }
 
         public void PlayOneShot(AudioClip c)

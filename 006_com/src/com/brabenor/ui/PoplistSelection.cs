@@ -19,7 +19,7 @@ namespace com.brabenor.ui
             EventDelegate.Add(poplist.onChange, OnPopChange);
         }
 
-        public void SetItems(string[] items)
+        public void SetItems(params string[] items)
         {
             poplist.Clear();
             for (int i = 0; i < items.Length; i++)

@@ -9,7 +9,7 @@ namespace com.brabenor.ui
     public static class UITool
     {
         public const string Tag_Tool = "UI_Tool";
-        public static void SetText(UILabel label, string text)
+        public static void SetText(this UILabel label, string text)
         {
             try
             {

@@ -232,7 +232,7 @@ namespace com.telsaren.wolf {
 
         private void OnOption(GameOptionRelation.Event evt, params object[] objs) {
             switch (evt) {
-                case GameOptionRelation.Event.Exit:
+                case GameOptionRelation.Event.Exit_Game:
                     // Leaving while alive and while dead shows different wording; the actual exit
                     // only happens after the dialog confirms it.
                     if (GetPlayer().IsAlive()) {
@@ -385,7 +385,7 @@ namespace com.telsaren.wolf {
             GameResult result = new GameResult(dic, GetPlayers(), GetPlayerSeat());
             DataManager.Set("game_result", result);
             ui.GetGameResult().ShowResult(result, true);
-            if (result.victory == GameResult.Victory.Justice) {
+            if (result.victory == GameResult.Victory.Good) {
                 DataManager.Get<WolfSound>("wolf_sound").PlaySound("Justice_Victory");
                 AddLog("好人胜利", true);
             } else {
@@ -1195,7 +1195,7 @@ namespace com.telsaren.wolf {
                 KuPlay kuplay = DataManager.Get<KuPlay>("kuplay");
                 // The channel is entered with camera, video and audio all off; SetLive turns them
                 // on per phase.
-                KuPlay.VideoData data = kuplay.EnterChannel(match_result.room_id, KuPlay.MediaType.Video);
+                KuPlay.VideoData data = kuplay.EnterChannel(match_result.room_id, KuPlay.MediaType.Video_320x320);
                 kuplay.SetVideo(false, false);
                 kuplay.SetAudio(false, false);
                 kuplay.SetCamera(false);

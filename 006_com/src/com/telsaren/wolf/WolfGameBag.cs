@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using WolfServer;
+using static com.telsaren.wolf.WolfServer;
 using com.brabenor.tool;
 using com.telsaren.wolf.data;
 using com.telsaren.wolf.gameui;
@@ -153,7 +153,7 @@ namespace com.telsaren.wolf
         {
             switch(evt)
             {
-                case SendGiftRelation.Event.Submit://提交礼物
+                case SendGiftRelation.Event.Gift://提交礼物
                 {
                     // Despite its name, objs[0] is the chosen target seat, so this rejects sending
                     // to oneself.

@@ -201,7 +201,7 @@ namespace com.telsaren.wolf
         {
             // Relies on StateCode ordering: any state below GO_DAY is taken as the first night,
             // the rest as day one.
-            game.ResumePlayerData(dic, (state < WolfGame.StateCode.TABLE_STATE_GO_DAY) ? WolfRound.Day.Night_1 : WolfRound.Day.Day_1);
+            game.ResumePlayerData(dic, (state < WolfGame.StateCode.TABLE_STATE_GO_DAY) ? WolfRound.Day.Dark : WolfRound.Day.Dawn);
             WolfPlayer.Role role = game.GetPlayer().GetRole();
             switch (role)
             {

@@ -7,7 +7,7 @@ using UnityEngine;
 using com.brabenor.tool;
 using com.brabenor.socket;
 using com.brabenor.tool.encrypt;
-using WolfGame;
+using static com.telsaren.wolf.WolfGame;
 using com.brabenor;
 using spine.unity.starter;
 using spine.unity;

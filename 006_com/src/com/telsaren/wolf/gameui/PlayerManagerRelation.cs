@@ -137,7 +137,7 @@ namespace com.telsaren.wolf.gameui
             else
             {
                 player.SetOnline(true);
-                player.SetState(p.IsOnline()?WolfPlayer.State.Exile:WolfPlayer.State.Offline);
+                player.SetState(p.IsOnline()?WolfPlayer.State.Dead:WolfPlayer.State.Dead_Off);
             }
         }
 

@@ -1,6 +1,6 @@
 using com.brabenor.ui;
 using com.priroria.relation;
-using DebugMode;
+using static DebugMode;
 using UnityEngine;
 
 namespace com.telsaren.wolf.gameui

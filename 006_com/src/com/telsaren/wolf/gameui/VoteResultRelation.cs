@@ -214,7 +214,7 @@ namespace com.telsaren.wolf.gameui
                 VoteSplitRelation split = pool_split.Spawn();
                 VoteResultSPK.Type type = vote_result_list.types[index];
                 int day = vote_result_list.days[index];
-                if (type == VoteResultSPK.Type.Campain)
+                if (type == VoteResultSPK.Type.Police)
                 {
                     split.SetText(string.Format("竞选警长"));
                 }

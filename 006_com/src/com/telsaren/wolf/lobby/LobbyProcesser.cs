@@ -105,7 +105,7 @@ namespace com.telsaren.wolf.lobby
 						int type = (int)objs[0];
 						// Shows a game room with a fixed id and the local player as owner; nothing
 						// is sent to the server here.
-						ui.GetGameroom().ShowGameRoom("111111", type);
+						ui.GetGameroom().ShowGameRoom("111111", type, true);
 						WolfPlayerDetail user = DataManager.Get<WolfPlayerDetail>("detail_player");
 						ui.GetGameroom().TestPlayerData(user.display_id, user.player_info.nickname, user.player_info.avater, (int)Video.VideoLabel.VideoState.Owner, false);
 						break;
@@ -156,7 +156,7 @@ namespace com.telsaren.wolf.lobby
 		{
 			switch (evt)
 			{
-				case RecordListRelation.Event.Player_Detail:
+				case RecordListRelation.Event.Replay:
 					RecordInfo info = (RecordInfo)objs[0];
 					server.RequestRecord(info.game_id);
 					break;

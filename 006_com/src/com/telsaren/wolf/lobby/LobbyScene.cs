@@ -119,7 +119,7 @@ namespace com.telsaren.wolf.lobby
             IDictionary obj_ret = objs[0] as IDictionary;
             BackpackInfo info_bag = new BackpackInfo(CollectionUtil.GetValue<IList>(obj_ret, "bagList"));
             DataManager.Set("backpack_info", info_bag);
-            StoreInfo info_store = new StoreInfo(CollectionUtil.GetValue<IList>(obj_ret, "payList"), CollectionUtil.GetValue<IList>(obj_ret, "bagList"));
+            StoreInfo info_store = new StoreInfo(CollectionUtil.GetValue<IList>(obj_ret, "payList"), CollectionUtil.GetValue<IList>(obj_ret, "bagList"), null);
             DataManager.Set("store_info", info_store);
             CreateRoomConfig config = new CreateRoomConfig(null);
             DataManager.Set("room_config", config);

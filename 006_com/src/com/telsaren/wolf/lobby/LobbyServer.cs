@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using CollectionTool = com.brabenor.tool.CollectionTool;
 using LobbyUI = com.telsaren.wolf.lobbyui.LobbyRelationManager;
+using ShareUI = com.telsaren.wolf.shareui.ShareRelationManager;
 using com.telsaren.wolf.lobbyui;
 using System;
 using com.brabenor.platform;
@@ -230,7 +231,7 @@ namespace com.telsaren.wolf.lobby
         {
             IDictionary obj = (IDictionary)objs[0];
             ResultPay result = (ResultPay)obj["res"];
-            if (result.code == ResultPay.Code.Success)
+            if (result.code == ResultPay.Code.RES_CODE_NO_ERROR)
             {
                 DataManager.Get<EventManager<ShareEvent>>("event_share").CallEvent(ShareEvent.Connecting, true);
                 pay_query.StartQuery();
@@ -333,7 +334,7 @@ namespace com.telsaren.wolf.lobby
                     ui.GetUserDetialOther().SetFriendButton(is_friend);
                 }
 
-                ui.GetUserDetialOther().ShowUserInfo(detail, is_friend ? UserDetailRelation.State.Ohter_Friend : UserDetailRelation.State.Other);
+                ui.GetUserDetialOther().ShowUserInfo(detail, is_friend ? UserDetailRelation.State.Friend : UserDetailRelation.State.Stranger);
             }
         }
 

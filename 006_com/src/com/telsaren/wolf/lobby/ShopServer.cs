@@ -359,7 +359,7 @@ namespace com.telsaren.wolf.lobby
 			// server learns the outcome either way.
 			RequesPayResult(pay_query.order_id,res);
 
-			if(res.code==Result.Code.OK)
+			if(res.code==Result.Code.RES_CODE_NO_ERROR)
 			{
 				DataManager.Get<EventManager<ShareEvent>>("event_share").CallEvent(ShareEvent.Connecting,true);
 				
@@ -383,7 +383,7 @@ namespace com.telsaren.wolf.lobby
 
 			data.Add("order_id",order_id);
 
-			data.Add("order_result",res.code==Result.Code.OK);
+			data.Add("order_result",res.code==Result.Code.RES_CODE_NO_ERROR);
 			
 			data.Add("pay_type",JSONOutput.Get<string>(pay_prepare,OutputKey.pay_type));
 		

@@ -269,7 +269,7 @@ namespace com.telsaren.wolf.lobbyui
                         // repositions once per size.
                         grid.AddChild(item.GetGameObject().transform, i == count - 1);
                     }
-                    if(data.model == CreateRoomModel.MODEL_1)
+                    if(data.model == CreateRoomConfig.Model.TuBian)
                     {
                         select.transform.parent = model_tubian.transform;
                     }
@@ -299,7 +299,7 @@ namespace com.telsaren.wolf.lobbyui
                 {
                     CreateRoomData data = room_config.GetRoomIndexData(0);
                     select.gameObject.SetActive(true);
-                    if (data.model == CreateRoomModel.MODEL_1)
+                    if (data.model == CreateRoomConfig.Model.TuBian)
                     {
                         model_tubian.SetActive(true);
                         model_tucheng.SetActive(false);

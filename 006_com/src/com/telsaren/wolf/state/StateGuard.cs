@@ -22,7 +22,7 @@ namespace com.telsaren.wolf.state
         {
             switch (evt)
             {
-                case GuardEvent.Waiver:
+                case GuardEvent.NoGuard:
                     this.OnGuardSelect(-1);
                     break;
             }

@@ -322,7 +322,7 @@ namespace com.telsaren.wolf.state
                 DataManager.Get<TimeTicker>("time_ticker").Start(time, game.GetUI().GetHUD().UpdateTime, OnTimerOver);
                 // Seats are 0-based inside and shown 1-based, so seat 0 shows as player 1.
                 string hint = string.Format("现在是[{0}号]玩家竞选警长", curr_talk + 1);
-                this.game.SetLive(curr_talk == seat ? LiveType.Local : LiveType.Remote);
+                this.game.SetLive(curr_talk == seat ? LiveType.Speaker : LiveType.Observer);
                 this.game.GetUI().GetHUD().ShowHintTalk(hint);
                 game.GetUI().GetPlayerManager().SetTalk(curr_talk, true);
                 if(IsInCampains(seat))

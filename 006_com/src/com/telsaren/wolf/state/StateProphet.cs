@@ -19,7 +19,7 @@ namespace com.telsaren.wolf.state {
 
         public StateProphet( WolfGame game ) : base( game )
         {
-            game.GetUI().GetProphet().SetEventDelegate(OnProphet);
+            game.GetUI().GetProphet().SetEventDelegate<ProphetEvent>(OnProphet);
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace com.telsaren.wolf.state {
                 if(!string.IsNullOrEmpty(data))
                 {
                     // Only "1" means wolf; any other non-empty value shows the player as good.
-                    WolfPlayer.Role role = data == "1" ? WolfPlayer.Role.Wolf : WolfPlayer.Role.Good;
+                    WolfPlayer.Role role = data == "1" ? WolfPlayer.Role.Werewolf : WolfPlayer.Role.Justice;
                     game.GetUI().GetProphet().ShowResult( role );
                     // Stores the found role locally, so the same player is refused as already
                     // checked on a later night.

@@ -30,7 +30,7 @@ namespace com.telsaren.wolf.state {
         {
             switch(evt)
             {
-                case LiveEvent.Pass:
+                case LiveEvent.Waiver:
 
                     switch(state)
                     {
@@ -61,7 +61,7 @@ namespace com.telsaren.wolf.state {
             state = (State)(int)ps[0];
 
             game.GetUI().GetUserInfoChange().Hide();
-            game.GetUI().GetLive().SetEventDelegate(OnLiveEvent);
+            game.GetUI().GetLive().SetEventDelegate<LiveEvent>(OnLiveEvent);
 
             Dictionary<string, object> dic = ps[1] as Dictionary<string, object>;
             int next_talk = -1;

@@ -20,7 +20,7 @@ namespace com.telsaren.wolf.state {
 
         public StateVoteWolf( WolfGame game ) : base( game )
         {
-            game.GetUI().GetVoteWolf().SetEventDelegate(OnVoteWolf);
+            game.GetUI().GetVoteWolf().SetEventDelegate<VoteWolfEvent>(OnVoteWolf);
             // This handler is registered once for the whole life of the object and is never
             // removed on leave.
             game.GetServer().GetRemote().RegistDelegate(WolfServer.Resp.Vote_Wolf_CB , OnVoteWolfCB , 0);

@@ -24,7 +24,7 @@ namespace com.telsaren.wolf.state {
         public StateWerewolf( WolfGame game ) : base( game )
         {
             dic_target = new Dictionary<int, int>(); 
-            game.GetUI().GetWerewolf().SetEventDelegate(OnWerewolfEvent);
+            game.GetUI().GetWerewolf().SetEventDelegate<KillerEvent>(OnWerewolfEvent);
         }
 
         public override void Update(float step){

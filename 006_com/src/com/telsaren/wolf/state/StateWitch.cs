@@ -26,7 +26,7 @@ namespace com.telsaren.wolf.state {
 
         public StateWitch( WolfGame game ) : base( game )
         {
-            game.GetUI().GetWitch().SetEventDelegate(OnWitchEvent);
+            game.GetUI().GetWitch().SetEventDelegate<WitchEvent>(OnWitchEvent);
         }
 
         public override void Update(float step){
