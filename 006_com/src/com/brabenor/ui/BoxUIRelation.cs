@@ -59,10 +59,10 @@ namespace com.brabenor.ui
         }
 
         /// <summary>
-        /// Counts down the hint timer and hides the label once it reaches zero. Any ticking depends
-        /// on whatever calls this method, since this is not a MonoBehaviour.
+        /// Counts down the hint timer and hides the label once it reaches zero; the view's
+        /// RelationHook ticks it every frame.
         /// </summary>
-        void Update()
+        public override void OnUpdate()
         {
             if (clock > 0)
             {

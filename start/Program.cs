@@ -1,0 +1,33 @@
+using System;
+using System.Text;
+using com.brabenor.ui;
+using UnityEngine;
+
+namespace Start
+{
+    /// <summary>
+    /// Does Unity's part and no more: lays the components a scene would hold on blank objects
+    /// (GlobalObject on "Global", which wires everything else), hands stdin to UICamera, and runs
+    /// the frame loop until Application.Quit or `quit`.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            Console.OutputEncoding = Encoding.UTF8;
+            Boot();
+            UICamera.Listen(Console.In);
+            Engine.Run();
+            return 0;
+        }
+
+        /// <summary>The scene: what a Unity scene holds and nothing in the code adds.</summary>
+        public static void Boot()
+        {
+            GameObject.Find("AtlasDictionary").AddComponent<AtlasDictionary>();
+            GameObject.Find("GVoiceRealtime").AddComponent<GVoiceRealtime>();
+            GameObject.Find("RobotManager").AddComponent<RobotManager>();
+            GameObject.Find("Global").AddComponent<GlobalObject>();
+        }
+    }
+}
