@@ -1,12 +1,14 @@
 using System;
 using System.Text;
 using com.brabenor.ui;
+using StandIn;
 using UnityEngine;
 
 namespace Start
 {
     /// <summary>
-    /// Does Unity's part and no more: lays the components a scene would hold on blank objects
+    /// Does Unity's part and no more: starts the stand-in servers (the default scenario, or the
+    /// one named as the first argument; a second names the platform plug-in's setting file), lays the components a scene would hold on blank objects
     /// (GlobalObject on "Global", which wires everything else), hands stdin to UICamera, and runs
     /// the frame loop until Application.Quit or `quit`.
     /// </summary>
@@ -15,9 +17,16 @@ namespace Start
         public static int Main(string[] args)
         {
             Console.OutputEncoding = Encoding.UTF8;
-            Boot();
-            UICamera.Listen(Console.In);
-            Engine.Run();
+            if (args.Length > 1)
+            {
+                JavaStandIn.PlatformChannel.ConfigPath = args[1];
+            }
+            using (StandInServer.Start(args.Length > 0 ? args[0] : null))
+            {
+                Boot();
+                UICamera.Listen(Console.In);
+                Engine.Run();
+            }
             return 0;
         }
 

@@ -126,12 +126,14 @@ namespace com.brabenor.platform
         YJSingle,
         YJ_EX,
         NoThird,
-        THIRD,
-        ACCOUNT,
         WeiXin,
         WeiXin_MobileAccount,
         Activate,
-        MobileAccount
+        MobileAccount,
+        // The third-party view's names: WeiXin shows its QQ and WeChat buttons, the others its
+        // one login button.
+        THIRD = WeiXin,
+        ACCOUNT = MobileAccount
     }
 
     /// <summary>

@@ -4,22 +4,30 @@ using System.IO;
 using System.Reflection;
 using com.brabenor.analytics;
 using com.brabenor.tool;
+using System.Linq;
+using System.Text.Json.Nodes;
 using JavaStandIn;
+using StandIn;
 using UnityEngine;
 using Xunit;
 
 namespace Wolf.Tests
 {
     /// <summary>
-    /// The client as the start lays it, in this process: a fresh engine and persistent folder, the
-    /// start's own scene, driven by the typed commands of the device.
+    /// The client as the start lays it, in this process: the stand-in servers with the default
+    /// scenario (edited by the test), a fresh engine and persistent folder, the start's own
+    /// scene, driven by the typed commands of the device.
     /// </summary>
     public sealed class Client : IDisposable
     {
         public readonly string Data = Path.Combine(Path.GetTempPath(), "wolf-test-" + Guid.NewGuid().ToString("N"));
+        public readonly StandInServer Server;
 
-        public Client(Action before_boot = null)
+        public Client(Action before_boot = null, Action<JsonObject> scenario = null)
         {
+            JsonObject json = JsonNode.Parse(File.ReadAllText(StandInServer.DefaultScenario)).AsObject();
+            scenario?.Invoke(json);
+            Server = new StandInServer(json.ToJsonString());
             Engine.Reset();
             Engine.PersistentDataPath = Data;
             Directory.CreateDirectory(Data);
@@ -35,7 +43,14 @@ namespace Wolf.Tests
         public void Dispose()
         {
             Engine.Reset();
+            Server.Dispose();
             Directory.Delete(Data, true);
+        }
+
+        /// <summary>The last request the stand-in servers took on that channel and path or cmd.</summary>
+        public Request Sent(string channel, string name)
+        {
+            return Server.Requests.LastOrDefault(r => r.Channel == channel && r.Name == name);
         }
 
         public void Frames(int count)

@@ -1,7 +1,8 @@
 // Stand-in for the platform plug-ins, the Java classes com.brabenor.platform.* (one per channel;
 // this one class answers for every channel name). It keeps every request it is given and answers
 // the way a plug-in does, through UnitySendMessage: InitApp → OnInitOver; GetConfig returns the
-// feature config from a setting file (platform.json beside the program, AcountType included);
+// feature config from a setting file (standin/platform.json beside the program, or the one
+// ConfigPath names; AcountType included);
 // Login → OnLogin with a token made from the request; PayPrepare returns {Pay_Str, Pay_EX,
 // pay_type}. There is no store behind Pay: it answers OnPayOver unpaid (pay cancelled), and only a
 // test's own call to SetPaid may make it answer paid.
