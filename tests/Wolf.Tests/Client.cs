@@ -79,6 +79,26 @@ namespace Wolf.Tests
             return UICamera.Show(path);
         }
 
+        /// <summary>The path of the first widget under the path whose text, sprite or value is this.</summary>
+        public string Where(string path, string value)
+        {
+            foreach (string line in Show(path).Split('\n'))
+            {
+                string[] parts = line.Split('\t');
+                if (parts.Length == 3 && parts[2] == value)
+                {
+                    return parts[0];
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The path one level up.</summary>
+        public static string Up(string path)
+        {
+            return path.Substring(0, path.LastIndexOf('/'));
+        }
+
         /// <summary>The text, sprite or value `show` prints for the widget at the path.</summary>
         public string Value(string path)
         {

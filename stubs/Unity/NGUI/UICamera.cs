@@ -5,6 +5,7 @@
 //   drag PATH DX DY     onDragStart/onDrag/onDragEnd, then the scroll view's onDragFinished
 //   key KEYCODE         Input.GetKeyDown(KEYCODE) for one frame
 //   show [PATH]         every active widget under PATH: path, type, text or sprite or value
+//                       (a plain object at PATH that is on screen shows as a GameObject)
 //   wait SECONDS        the next command waits
 //   quit                Application.Quit
 // This is the screen and the touch of a phone, nothing more.
@@ -206,6 +207,10 @@ public class UICamera : MonoBehaviour
             if (go != null)
             {
                 Describe(go, text);
+                if (text.Length == 0)
+                {
+                    text.Append(Engine.PathOf(go)).Append("\tGameObject\t\n");
+                }
             }
         }
         return text.ToString();

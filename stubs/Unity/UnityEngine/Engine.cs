@@ -780,7 +780,7 @@ namespace UnityEngine
             Transform t = go.transform;
             for (int i = parts.Length - 1; i >= 0; i--)
             {
-                if (t == null || t.gameObject.name != parts[i])
+                if (t == null || (parts[i].Contains('#') ? Segment(t.gameObject) != parts[i] : t.gameObject.name != parts[i]))
                 {
                     return false;
                 }
@@ -789,13 +789,36 @@ namespace UnityEngine
             return !rooted || t == null;
         }
 
+        /// <summary>
+        /// An object's name in a path; among siblings of the same name (clones of one prefab)
+        /// "name#n" names the n-th of them, counted from 0.
+        /// </summary>
+        static string Segment(GameObject go)
+        {
+            IEnumerable<Transform> siblings = go.transform.parent != null ? go.transform.parent.children : (IEnumerable<Transform>)Roots().ConvertAll(r => r.transform);
+            int index = 0;
+            int count = 0;
+            foreach (Transform sibling in siblings)
+            {
+                if (sibling.gameObject.name == go.name && !sibling.destroyed)
+                {
+                    if (sibling == go.transform)
+                    {
+                        index = count;
+                    }
+                    count++;
+                }
+            }
+            return count > 1 ? go.name + "#" + index : go.name;
+        }
+
         /// <summary>The path that names an object: its name and its parents' names.</summary>
         public static string PathOf(GameObject go)
         {
-            string path = go.name;
+            string path = Segment(go);
             for (Transform t = go.transform.parent; t != null; t = t.parent)
             {
-                path = t.gameObject.name + "/" + path;
+                path = Segment(t.gameObject) + "/" + path;
             }
             return path;
         }

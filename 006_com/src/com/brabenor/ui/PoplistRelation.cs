@@ -226,8 +226,9 @@ namespace com.brabenor.ui
 
         internal void SetSelect(String p)
         {
-            // Changes only the displayed text. The stored index is not updated.
             label_value.text = p;
+            // The stored index follows the shown item, so a list left untouched sends what it shows.
+            select = Math.Max(0, Array.IndexOf(itmes_text, p));
         }
 
         internal int GetSelect()

@@ -399,7 +399,8 @@ namespace com.telsaren.wolf.lobby
 			
 			IDictionary protocol=GetPayload(data);
 			
-			if(CheckProtocol(protocol,LobbyProcesser.ErrorLevel.Show))
+			// A payment that did not go through has already dropped pay_query; nothing is queried.
+			if(CheckProtocol(protocol,LobbyProcesser.ErrorLevel.Show) && pay_query!=null)
 			{
 				// After the server accepts the receipt, the first status query is sent right away.
 				// Later queries go through the timed loop in Update.
