@@ -67,11 +67,18 @@ namespace Wolf.Tests
             Assert.True(Engine.Run(condition, seconds), "timed out");
         }
 
-        /// <summary>A typed command, as the start's device takes it, then two frames.</summary>
+        /// <summary>A typed command, as the start's device takes it, a frame after the last.</summary>
         public void Do(string command)
         {
+            Frames(1);
             Assert.True(UICamera.Run(command), command);
             Frames(2);
+        }
+
+        /// <summary>Lets the frames of that many seconds pass.</summary>
+        public void Wait(float seconds)
+        {
+            Engine.Run(() => false, seconds);
         }
 
         public string Show(string path = "")
