@@ -126,8 +126,12 @@ namespace gcloud_voice
             return Log("app " + appID + " user " + openID);
         }
 
+        /// <summary>A new session: no rooms joined, microphone and speaker off.</summary>
         public override int Init()
         {
+            Rooms.Clear();
+            MicOpen = false;
+            SpeakerOpen = false;
             return Log("init");
         }
 

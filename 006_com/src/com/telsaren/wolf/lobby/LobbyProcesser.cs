@@ -509,9 +509,9 @@ namespace com.telsaren.wolf.lobby
 		}
 
 		/// <summary>
-		/// Marks a player ready in the prepare screen. If user_id is not among
-		/// match_prepare.players, the index stays -1 and is_mine stays false. Needs OnMatchPrepare
-		/// to have run first, because match_prepare is read without a null check.
+		/// Marks a player ready in the prepare screen. A user_id not among match_prepare.players
+		/// marks no row. Needs OnMatchPrepare to have run first, because match_prepare is read
+		/// without a null check.
 		/// </summary>
 		void OnOtherReady(IDictionary dic)
 		{
@@ -536,7 +536,8 @@ namespace com.telsaren.wolf.lobby
 				}
 			}
 
-			this.ui.GetMatch().SetReady(prepare_index, is_mine);
+			if (prepare_index >= 0)
+				this.ui.GetMatch().SetReady(prepare_index, is_mine);
 
 		}
 		public LobbyServer GetServer()
