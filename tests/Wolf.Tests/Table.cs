@@ -24,9 +24,9 @@ namespace Wolf.Tests
             return frame;
         }
 
-        public static JsonObject State(string state, string fields = "")
+        public static JsonObject State(string state, string fields = "", double delay = 0)
         {
-            return Frame("2002", "{\"cur_state\":\"" + state + "\"" + (fields.Length > 0 ? "," + fields : "") + "}");
+            return Frame("2002", "{\"cur_state\":\"" + state + "\"" + (fields.Length > 0 ? "," + fields : "") + "}", delay);
         }
 
         /// <summary>A scenario for the table, with its further answers per command.</summary>
@@ -43,12 +43,12 @@ namespace Wolf.Tests
                 JsonArray handshake = new JsonArray(s["game"]["1"][0].DeepClone(), init.DeepClone());
                 foreach (JsonObject frame in after_handshake)
                 {
-                    handshake.Add(frame);
+                    handshake.Add(frame.DeepClone());
                 }
                 s["game"]["1"] = handshake;
                 foreach ((string cmd, JsonObject[] frames) in answers)
                 {
-                    s["game"][cmd] = new JsonArray(frames.Select(f => (JsonNode)f).ToArray());
+                    s["game"][cmd] = new JsonArray(frames.Select(f => f.DeepClone()).ToArray());
                 }
             };
         }

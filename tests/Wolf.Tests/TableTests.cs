@@ -41,9 +41,7 @@ namespace Wolf.Tests
         [Fact]
         public void NightFallsThenDayBreaks()
         {
-            JsonObject dawn = State("600");
-            dawn["delay"] = 6;
-            using (Client client = Join("2", new[] { State("300", "\"time\":\"20000\""), dawn }))
+            using (Client client = Join("2", new[] { State("300", "\"time\":\"20000\""), State("600", "", 6) }))
             {
                 client.Until(() => client.Value("WolfScene/objects[2]/objects[3]") != null);
                 Assert.Equal("首夜", client.Value(Hud + "objects[1]"));
