@@ -344,10 +344,11 @@ namespace UnityEngine
             return GetComponentInChildren<T>(false);
         }
 
+        /// <summary>A blank placeholder with no T below it gets a T itself (blank scene, rule 2).</summary>
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
+            return all.Length > 0 ? all[0] : blank ? GetComponent<T>() : default(T);
         }
 
         public T[] GetComponentsInChildren<T>()
