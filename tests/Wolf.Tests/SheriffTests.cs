@@ -9,12 +9,6 @@ namespace Wolf.Tests
     {
         const string Police = "WolfScene/objects[4]/";
 
-        static JsonObject[] Day(params JsonObject[] frames)
-        {
-            JsonObject[] day = { State("300", "\"time\":\"20000\""), State("600") };
-            return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(day, frames));
-        }
-
         [Fact]
         public void ACandidateAppliesSpeaksAndPassesOrQuits()
         {

@@ -29,6 +29,18 @@ namespace Wolf.Tests
             return Frame("2002", "{\"cur_state\":\"" + state + "\"" + (fields.Length > 0 ? "," + fields : "") + "}", delay);
         }
 
+        /// <summary>The first night and dawn, then the frames.</summary>
+        public static JsonObject[] Day(params JsonObject[] frames)
+        {
+            return new[] { State("300", "\"time\":\"20000\""), State("600") }.Concat(frames).ToArray();
+        }
+
+        /// <summary>The seat's dead marker.</summary>
+        public static string Dead(Client client, int seat)
+        {
+            return client.Value(Client.Up(Seat(client, seat)) + "/objects[9]");
+        }
+
         /// <summary>A scenario for the table, with its further answers per command.</summary>
         public static System.Action<JsonObject> Game(string role, JsonObject[] after_handshake, params (string cmd, JsonObject[] frames)[] answers)
         {
@@ -56,7 +68,12 @@ namespace Wolf.Tests
         /// <summary>A client logged in and back at its running game, the table laid.</summary>
         public static Client Join(string role, JsonObject[] after_handshake, params (string cmd, JsonObject[] frames)[] answers)
         {
-            Client client = new Client(scenario: Game(role, after_handshake, answers));
+            return Join(Game(role, after_handshake, answers));
+        }
+
+        public static Client Join(System.Action<JsonObject> scenario)
+        {
+            Client client = new Client(scenario: scenario);
             client.Do("click AccountScene/objects[4]/objects[3]");
             client.Until(() => !string.IsNullOrEmpty(client.Value("WolfScene/objects[11]/objects[0]")), 15);
             return client;
