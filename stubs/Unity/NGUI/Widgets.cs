@@ -233,7 +233,7 @@ public class UISprite : UIBasicSprite
 
     public override string Describe()
     {
-        return mSpriteName;
+        return mSpriteName ?? "";
     }
 }
 

@@ -200,6 +200,7 @@ namespace com.telsaren.wolf {
                     TryReconnect();
                     break;
                 case ShopServer.PayState.Fail:
+                case ShopServer.PayState.Cancel:
                     TryReconnect();
                     break;
             }
