@@ -35,6 +35,7 @@ namespace Wolf.Tests
             GVoiceRealtime.evt = new EventManager<GVoiceRealtime.GVoiceEvent>();
             AnalyticsReciver.event_analytics = new EventManager<AnalyticsEvent>();
             JPushPlugin.Scheduled.Clear();
+            gcloud_voice.GCloudVoice.Engine.Init();
             before_boot?.Invoke();
             Start.Program.Boot();
             Frames(2);

@@ -9,7 +9,7 @@ namespace Wolf.Tests
     {
         const string Gifts = "WolfScene/objects[18]/";
 
-        static JsonObject[] Talk()
+        internal static JsonObject[] Talk()
         {
             return Day(State("700", "\"state_data\":\"0|1\""), Frame("2009", "{\"talk_sit\":\"0\",\"next_talk_sit\":\"1\",\"time\":\"15000\"}"));
         }
