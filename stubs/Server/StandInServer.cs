@@ -79,9 +79,31 @@ namespace StandIn
             Console.WriteLine("[stand-in] http 127.0.0.1:" + HttpPort + ", match " + MatchPort + ", game " + GamePort);
         }
 
+        /// <summary>The default scenario, with the named one laid over it.</summary>
         public static StandInServer Start(string scenario_path = null)
         {
-            return new StandInServer(File.ReadAllText(scenario_path ?? DefaultScenario));
+            JsonObject scenario = JsonNode.Parse(File.ReadAllText(DefaultScenario)).AsObject();
+            if (scenario_path != null)
+            {
+                Lay(JsonNode.Parse(File.ReadAllText(scenario_path)).AsObject(), scenario);
+            }
+            return new StandInServer(scenario.ToJsonString());
+        }
+
+        /// <summary>An object's keys go into the object below it; any other value replaces.</summary>
+        static void Lay(JsonObject over, JsonObject under)
+        {
+            foreach (KeyValuePair<string, JsonNode> pair in over)
+            {
+                if (pair.Value is JsonObject part && under[pair.Key] is JsonObject below)
+                {
+                    Lay(part, below);
+                }
+                else
+                {
+                    under[pair.Key] = pair.Value?.DeepClone();
+                }
+            }
         }
 
         public void Dispose()
