@@ -36,6 +36,8 @@ namespace Wolf.Tests
             AnalyticsReciver.event_analytics = new EventManager<AnalyticsEvent>();
             JPushPlugin.Scheduled.Clear();
             gcloud_voice.GCloudVoice.Engine.Init();
+            typeof(DebugMode).GetField("enable_debug", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            typeof(DebugMode).GetField("debug_role", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, WolfPlayer.Role.Unkown);
             before_boot?.Invoke();
             Start.Program.Boot();
             Frames(2);

@@ -50,9 +50,8 @@ namespace com.brabenor.tool
             bool is_in = false;
             for (int i = list.Count - 1; i >= 0; i--)
             {
-                // Compares with reference equality on object, so equal boxed values or equal
-                // strings from different instances are not found.
-                if (list[i] == value)
+                // Compares by value, so an equal boxed int or string is found.
+                if (Equals(list[i], value))
                 {
                     is_in = true;
                     break;

@@ -260,8 +260,12 @@ namespace com.telsaren.wolf {
             MainLoop.GameToLobby();
         }
 
+        // The debug panel's M key raises Table_Init with no payload: the table is laid again from
+        // the last one the server sent.
+        private IDictionary table_init;
+
         private void OnDebugTable(params object[] objs) {
-            OnTableInit(objs[0] as IDictionary);
+            OnTableInit(table_init);
         }
 
 
@@ -491,6 +495,7 @@ namespace com.telsaren.wolf {
         /// on screen. The player must exist before the role sound and goal screen read GetPlayer().
         /// </summary>
         private void OnTableInit(IDictionary dic) {// Map : {five_list={1:1, 3:1}, master_tips=当前题库永久经典模式(八个角色全上), sit=5, is_open_card=1, role=Witch, Talk_Order_Switch=1, guide_speak=今晚预言家查验7号玩家, wolves={1:{sit:1, index:0}, 3:{sit:3, index:1}}, police_index=3, players=[{user_id=9, state=1, sit=0}, {user_id=1, state=1, sit=3}, {user_id=2, state=1, sit=1}, {user_id=3, state=1, sit=7}, {user_id=4, state=1, sit=4}, {user_id=5, state=1, sit=5}, {user_id=6, state=1, sit=2}, {user_id=7, state=1, sit=6}, {user_id=8, state=1, sit=8}]}
+            table_init = dic;
             ClearUI();
             DataManager.Get<EventManager<ShareEvent>>("event_share").CallEvent(ShareEvent.Loading, false);
             InitPlayers(dic);
