@@ -63,9 +63,9 @@ namespace StandIn
         public readonly int MatchPort;
         public readonly int GamePort;
 
-        public StandInServer(string scenario_json)
+        public StandInServer(JsonObject scenario)
         {
-            scenario = JsonNode.Parse(scenario_json).AsObject();
+            this.scenario = scenario;
             JsonObject ports = scenario["ports"].AsObject();
             HttpPort = (int)ports["http"];
             MatchPort = (int)ports["match"];
@@ -87,7 +87,7 @@ namespace StandIn
             {
                 Lay(JsonNode.Parse(File.ReadAllText(scenario_path)).AsObject(), scenario);
             }
-            return new StandInServer(scenario.ToJsonString());
+            return new StandInServer(scenario);
         }
 
         /// <summary>An object's keys go into the object below it; any other value replaces.</summary>

@@ -14,7 +14,7 @@ namespace Wolf.Tests
         const string Login = "AccountScene/objects[4]/";
         const string Hint = "CommonScene/objects[2]/objects[2]";
         const string Box = "CommonScene/objects[2]/objects[0](Clone)/objects[1]";
-        const string BoxOk = "click CommonScene/objects[2]/objects[0](Clone)/objects[2]";
+        const string BoxOk = "click " + LobbyTests.BoxOk;
 
         static bool InLobby()
         {

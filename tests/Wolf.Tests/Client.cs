@@ -27,7 +27,7 @@ namespace Wolf.Tests
         {
             JsonObject json = JsonNode.Parse(File.ReadAllText(StandInServer.DefaultScenario)).AsObject();
             scenario?.Invoke(json);
-            Server = new StandInServer(json.ToJsonString());
+            Server = new StandInServer(json);
             Engine.Reset();
             Engine.PersistentDataPath = Data;
             Directory.CreateDirectory(Data);

@@ -87,13 +87,13 @@ namespace Wolf.Tests
                 client.Until(() => client.Value(LobbyTests.Hint) == "现在不能投票", 5);
                 client.Do("click " + Seat(client, 3));
                 client.Until(() => client.Value(LobbyTests.Box) == "房间已解散(Error Code=3)", 5);
-                client.Do("click CommonScene/objects[2]/objects[0](Clone)/objects[2]");
+                client.Do("click " + LobbyTests.BoxOk);
                 client.Until(() => client.Value(Lobby) == "狼人玩家", 10);
             }
             using (Client client = Join("1", Day(Frame("2001"))))
             {
                 client.Until(() => client.Value(LobbyTests.Box) == "您的帐号已在别处登录(Error Code=200)", 10);
-                client.Do("click CommonScene/objects[2]/objects[0](Clone)/objects[2]");
+                client.Do("click " + LobbyTests.BoxOk);
                 client.Until(() => client.Value("AccountScene/objects[4]/objects[3]") != null, 10);
             }
         }

@@ -39,8 +39,7 @@ namespace Wolf.Tests
                 client.Do("click " + Lobby + "objects[9]");
                 client.Do("click " + Lobby + "objects[2]");
                 Assert.Equal("选择角色:狼人", client.Value(LobbyTests.Hint));
-                client.Do("click LobbyScene/objects[1]/objects[2]");
-                client.Do("click LobbyScene/objects[16]/objects[3]");
+                MatchTests.Enter(client);
                 client.Until(() => client.Value("LobbyScene/objects[3]/objects[9]") != null);
                 client.Do("click LobbyScene/objects[3]/objects[9]");
                 client.Until(() => client.Sent("game", "1") != null, 15);

@@ -90,7 +90,7 @@ namespace Wolf.Tests
                 {
                     client.Do("click " + button);
                     Assert.Contains("敬请期待", client.Value(LobbyTests.Box));
-                    client.Do("click CommonScene/objects[2]/objects[0](Clone)/objects[2]");
+                    client.Do("click " + LobbyTests.BoxOk);
                 }
             }
         }
@@ -101,7 +101,7 @@ namespace Wolf.Tests
             using (Client client = LobbyTests.InLobby(s => s["http"]["/sso/gameinfo"] = JsonNode.Parse("[{\"err_code\":\"0\",\"msg\":\"\"},{\"err_code\":\"2\",\"msg\":\"帐号在别处登录\"}]")))
             {
                 client.Until(() => client.Value(LobbyTests.Box) == "帐号在别处登录", 8);
-                client.Do("click CommonScene/objects[2]/objects[0](Clone)/objects[2]");
+                client.Do("click " + LobbyTests.BoxOk);
                 client.Until(() => Engine.FindAny("AccountScene").activeInHierarchy);
                 Assert.False(Engine.FindAny("LobbyScene").activeSelf);
             }

@@ -15,6 +15,7 @@ namespace Wolf.Tests
         public const string Hud = "LobbyScene/objects[0]/";
         public const string Hint = "CommonScene/objects[2]/objects[2]";
         public const string Box = "CommonScene/objects[2]/objects[0](Clone)/objects[1]";
+        public const string BoxOk = "CommonScene/objects[2]/objects[0](Clone)/objects[2]";
         public const string Select = "CommonScene/objects[2]/objects[1](Clone)/";
         const string Self = "ShareUI/objects[2]/";
         const string Other = "ShareUI/objects[3]/";
@@ -55,7 +56,7 @@ namespace Wolf.Tests
                 client.Until(() => client.Value(View + "objects[7]") != null);
                 client.Do("click " + View + "objects[8]");
                 Assert.Equal("请输入昵称", client.Value(Box));
-                client.Do("click CommonScene/objects[2]/objects[0](Clone)/objects[2]");
+                client.Do("click " + BoxOk);
                 client.Do("click " + View + "objects[4]");
                 client.Do("type " + View + "objects[7] 阿狼");
                 client.Do("click " + View + "objects[8]");

@@ -18,7 +18,7 @@ namespace Wolf.Tests
             return s => s["match"]["8000"] = new JsonArray(s["match"]["8000"].AsArray().Take(take).Select(f => f.DeepClone()).Concat(more).ToArray());
         }
 
-        static void Enter(Client client)
+        internal static void Enter(Client client)
         {
             client.Do("click " + Menu + "objects[2]");
             client.Do("click " + Modes + "objects[3]");
@@ -93,7 +93,7 @@ namespace Wolf.Tests
             {
                 Enter(client);
                 client.Until(() => client.Value(LobbyTests.Box) == "您的帐号已在别处登录(100)", 5);
-                client.Do("click CommonScene/objects[2]/objects[0](Clone)/objects[2]");
+                client.Do("click " + LobbyTests.BoxOk);
                 client.Until(() => client.Value("AccountScene/objects[4]/objects[3]") != null, 10);
             }
         }

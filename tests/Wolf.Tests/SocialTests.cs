@@ -117,7 +117,7 @@ namespace Wolf.Tests
                 Assert.Equal("x2", client.Value(Client.Up(client.Where(Mail + "objects[6]", "item_icon_fyysk")) + "/objects[1]"));
                 client.Do("click " + Mail + "objects[6]/objects[2]");
                 Assert.Equal("您还有未领取的附件", client.Value(LobbyTests.Box));
-                client.Do("click CommonScene/objects[2]/objects[0](Clone)/objects[2]");
+                client.Do("click " + LobbyTests.BoxOk);
                 client.Do("click " + Mail + "objects[6]/objects[10]/objects[3]");
                 client.Until(() => client.Value(LobbyTests.Hint) == "领取成功");
                 Assert.Equal("2", client.Sent("http", "/mail/read").Fields["mail_id"]);

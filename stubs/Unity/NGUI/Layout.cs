@@ -180,23 +180,10 @@ public class UIScrollView : MonoBehaviour
     }
 }
 
-/// <summary>Lays its active children out in cells, one a row, when asked to.</summary>
-public class UIGrid : MonoBehaviour
+/// <summary>What UIGrid and UITable share: the children they lay out.</summary>
+public class UIWidgetContainer : MonoBehaviour
 {
-    public enum Arrangement
-    {
-        Horizontal,
-        Vertical,
-        CellSnap
-    }
-
-    public Arrangement arrangement = Arrangement.Vertical;
-    public int maxPerLine;
-    public float cellWidth = 200f;
-    public float cellHeight = 200f;
     public bool hideInactive = true;
-    public bool repositionNow;
-    public bool sorting;
 
     public List<Transform> GetChildList()
     {
@@ -210,6 +197,24 @@ public class UIGrid : MonoBehaviour
         }
         return list;
     }
+}
+
+/// <summary>Lays its active children out in cells, one a row, when asked to.</summary>
+public class UIGrid : UIWidgetContainer
+{
+    public enum Arrangement
+    {
+        Horizontal,
+        Vertical,
+        CellSnap
+    }
+
+    public Arrangement arrangement = Arrangement.Vertical;
+    public int maxPerLine;
+    public float cellWidth = 200f;
+    public float cellHeight = 200f;
+    public bool repositionNow;
+    public bool sorting;
 
     public void AddChild(Transform trans)
     {
@@ -260,26 +265,12 @@ public class UIGrid : MonoBehaviour
     }
 }
 
-public class UITable : MonoBehaviour
+public class UITable : UIWidgetContainer
 {
     public int columns;
     public Vector2 padding;
-    public bool hideInactive = true;
     public bool repositionNow;
     public float rowHeight = 100f;
-
-    public List<Transform> GetChildList()
-    {
-        List<Transform> list = new List<Transform>();
-        foreach (Transform child in transform)
-        {
-            if (!hideInactive || child.gameObject.activeSelf)
-            {
-                list.Add(child);
-            }
-        }
-        return list;
-    }
 
     public void Reposition()
     {
