@@ -37,6 +37,8 @@ namespace Start
             GameObject.Find("GVoiceRealtime").AddComponent<GVoiceRealtime>();
             GameObject.Find("RobotManager").AddComponent<RobotManager>();
             GameObject.Find("Global").AddComponent<GlobalObject>();
+            // The lobby's notice marquee moves at the speed its scene gives it.
+            Engine.FindAny("LobbyScene/objects[2]").GetComponent<UIRollScreen>().SetMoveSpeed(200);
         }
     }
 }

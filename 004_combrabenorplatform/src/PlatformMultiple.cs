@@ -86,9 +86,10 @@ namespace com.brabenor.platform
         {
             System.Collections.IDictionary pf_config = CollectionTool.GetValue<System.Collections.IDictionary>(dic_config, "Features");
             // LoginType is stored by name and parsed with Enum.Parse, which throws when the text
-            // matches no PlatformLoginType member.
+            // matches no PlatformLoginType member. It is kept as the AcountType, the login type
+            // that GetPlatformLoginType reads.
             PlatformLoginType multiple_login = (PlatformLoginType)(Enum.Parse(typeof(PlatformLoginType), JSONOutput.Get<string>(pf_config, PlatformFeature.LoginType)));
-            config.Add(PlatformFeature.LoginType, multiple_login);
+            config.Add(PlatformFeature.AcountType, multiple_login);
             // Flags are true only for the exact upper-case text "TRUE"; "true", "1" or a missing
             // value all give false.
             config.Add(PlatformFeature.MoreGame, JSONOutput.Get<string>(pf_config, PlatformFeature.MoreGame) == "TRUE");

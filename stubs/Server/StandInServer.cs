@@ -8,7 +8,9 @@
 //    of a u16 big-endian length and UTF-8 JSON: {cmd, payload} in, {msgcode, code, msg, payload}
 //    out. "handshake" lists the frames pushed after the handshake bytes; a command lists the
 //    frames sent back (a list of lists gives successive answers). A frame may carry "delay"
-//    (seconds, after the frame before it).
+//    (seconds, after the frame before it); a delayed frame holds back no other answer. A frame
+//    {"close": true} is not sent: the stand-in closes its end of the socket there, as a server
+//    that goes away does.
 //  - A string value may name a request field, "{username}", which is filled in; "{@http}",
 //    "{@match}" and "{@game}" are the stand-in's own addresses.
 // Every request is printed on one line: channel, path or cmd, fields.
@@ -352,7 +354,7 @@ namespace StandIn
                     await stream.ReadExactlyAsync(head, 0, 4);
                     Keep(new Request { Channel = channel, Name = "handshake", Fields = new Dictionary<string, string> { { "head", Encoding.ASCII.GetString(head) } } });
                     SemaphoreSlim sending = new SemaphoreSlim(1);
-                    Send(stream, sending, scenario[channel]?["handshake"], new Dictionary<string, string>());
+                    await Send(stream, sending, scenario[channel]?["handshake"], new Dictionary<string, string>());
                     byte[] size = new byte[2];
                     while (!stop.IsCancellationRequested)
                     {
@@ -370,7 +372,7 @@ namespace StandIn
                             }
                         }
                         Keep(new Request { Channel = channel, Name = cmd, Fields = fields });
-                        Send(stream, sending, Answer(channel, cmd, fields, true), fields);
+                        await Send(stream, sending, Answer(channel, cmd, fields, true), fields);
                     }
                 }
                 catch (Exception e) when (e is IOException || e is EndOfStreamException || e is ObjectDisposedException || e is System.Security.Authentication.AuthenticationException)
@@ -390,57 +392,82 @@ namespace StandIn
             }
         }
 
-        /// <summary>Sends the frames in order, each after its delay, without holding up the reading.</summary>
-        void Send(Stream stream, SemaphoreSlim sending, JsonNode frames, Dictionary<string, string> fields)
+        /// <summary>
+        /// Sends the frames in order, each after its delay: those before the first delay at once,
+        /// the rest later, so that neither the reading nor the answers to later requests wait.
+        /// </summary>
+        async Task Send(Stream stream, SemaphoreSlim sending, JsonNode frames, Dictionary<string, string> fields)
         {
             if (!(frames is JsonArray list) || list.Count == 0)
             {
                 return;
             }
             JsonArray filled = (JsonArray)Fill(list, fields);
+            int next = 0;
+            while (next < filled.Count && filled[next]["delay"] == null)
+            {
+                await Write(stream, sending, filled[next++].AsObject());
+            }
+            if (next == filled.Count)
+            {
+                return;
+            }
             _ = Task.Run(async () =>
             {
-                await sending.WaitAsync();
                 try
                 {
-                    foreach (JsonNode node in filled)
+                    for (; next < filled.Count; next++)
                     {
-                        JsonObject frame = node.AsObject();
-                        double delay = frame["delay"] != null ? (double)frame["delay"] : 0;
-                        frame.Remove("delay");
-                        if (delay > 0)
+                        JsonObject frame = filled[next].AsObject();
+                        if (frame["delay"] != null)
                         {
-                            await Task.Delay(TimeSpan.FromSeconds(delay), stop.Token);
+                            await Task.Delay(TimeSpan.FromSeconds((double)frame["delay"]), stop.Token);
                         }
-                        if (frame["code"] == null)
-                        {
-                            frame["code"] = "0";
-                        }
-                        if (frame["msg"] == null)
-                        {
-                            frame["msg"] = "";
-                        }
-                        if (frame["payload"] == null)
-                        {
-                            frame["payload"] = new JsonObject();
-                        }
-                        byte[] body = Encoding.UTF8.GetBytes(frame.ToJsonString(writing));
-                        byte[] data = new byte[body.Length + 2];
-                        data[0] = (byte)(body.Length >> 8);
-                        data[1] = (byte)body.Length;
-                        Array.Copy(body, 0, data, 2, body.Length);
-                        await stream.WriteAsync(data, 0, data.Length, stop.Token);
-                        await stream.FlushAsync(stop.Token);
+                        await Write(stream, sending, frame);
                     }
                 }
                 catch (Exception)
                 {
                 }
-                finally
-                {
-                    sending.Release();
-                }
             });
+        }
+
+        /// <summary>One frame, with the defaults filled in; {"close": true} closes the socket instead.</summary>
+        async Task Write(Stream stream, SemaphoreSlim sending, JsonObject frame)
+        {
+            frame.Remove("delay");
+            if (frame["close"] != null)
+            {
+                stream.Dispose();
+                return;
+            }
+            if (frame["code"] == null)
+            {
+                frame["code"] = "0";
+            }
+            if (frame["msg"] == null)
+            {
+                frame["msg"] = "";
+            }
+            if (frame["payload"] == null)
+            {
+                frame["payload"] = new JsonObject();
+            }
+            byte[] body = Encoding.UTF8.GetBytes(frame.ToJsonString(writing));
+            byte[] data = new byte[body.Length + 2];
+            data[0] = (byte)(body.Length >> 8);
+            data[1] = (byte)body.Length;
+            Array.Copy(body, 0, data, 2, body.Length);
+            await sending.WaitAsync();
+            try
+            {
+                await stream.WriteAsync(data, 0, data.Length, stop.Token);
+                await stream.FlushAsync(stop.Token);
+            }
+            finally
+            {
+                sending.Release();
+            }
         }
     }
 }

@@ -96,8 +96,11 @@ namespace Wolf.Tests
             {
                 client.Do("click " + Login + "objects[6]");
                 Assert.Equal("off", client.Value(Login + "objects[6]"));
-                LogIn(client, "ann", "pw1");
-                client.Do("click " + Login + "objects[1]");
+                client.Do("type " + Login + "objects[8] ann");
+                client.Do("type " + Login + "objects[9] pw1");
+                Assert.Contains("UIButton\tdisabled", client.Show(Login + "objects[0]"));
+                Assert.False(UICamera.Run("click " + Login + "objects[0]"));
+                Assert.False(UICamera.Run("click " + Login + "objects[1]"));
                 client.Frames(10);
                 Assert.Null(client.Sent("http", "/sso/login"));
                 Assert.DoesNotContain(GameObject.Find("Global/SoundManager").GetComponents<AudioSource>(), s => !s.loop);

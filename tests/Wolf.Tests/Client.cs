@@ -75,6 +75,7 @@ namespace Wolf.Tests
         {
             Frames(1);
             Assert.True(UICamera.Run(command), command);
+            Until(() => UICamera.Idle);
             Frames(2);
         }
 

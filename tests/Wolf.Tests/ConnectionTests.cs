@@ -50,6 +50,7 @@ namespace Wolf.Tests
                 client.Until(() => client.Sent("http", "/pay/result") != null);
                 Assert.Equal("False", client.Sent("http", "/pay/result").Fields["order_result"]);
                 AssertResumed(client);
+                Assert.Null(client.Value(LobbyTests.Box));
             }
         }
 
@@ -64,6 +65,46 @@ namespace Wolf.Tests
             })))
             {
                 AssertResumed(client);
+            }
+        }
+
+        [Fact]
+        public void ANetworkChangeReconnectsAndTheTableResumes()
+        {
+            using (Client client = Join(Resumed()))
+            {
+                client.Until(() => client.Value(Hud + "objects[0]") == "hud_dawn", 10);
+                client.Do("net none");
+                client.Wait(0.5f);
+                client.Do("net wifi");
+                AssertResumed(client);
+            }
+        }
+
+        [Fact]
+        public void AServerThatGoesAwayBringsTheReconnectDialog()
+        {
+            using (Client client = Join(Resumed(s => s["game"]["1"][0].AsArray().Add(new JsonObject { ["close"] = true, ["delay"] = 1.0 }))))
+            {
+                client.Until(() => client.Value(LobbyTests.Box)?.StartsWith("与服务器断开连接，请重新连接") == true, 10);
+                client.Do("click " + LobbyTests.BoxOk);
+                AssertResumed(client);
+            }
+        }
+
+        [Fact]
+        public void APingIsAnsweredWhileADelayedFrameWaits()
+        {
+            using (Client client = Join(s =>
+            {
+                Game("1", Day(Frame("2020", "{\"user_id\":\"20002\",\"is_online\":\"0\"}", 6)))(s);
+                s["http"]["/sso/login"]["config"]["game_liveping"] = 1;
+                s["http"]["/sso/login"]["config"]["game_timeout"] = 2;
+            }))
+            {
+                client.Wait(4);
+                Assert.True(client.Server.Requests.Count(r => r.Name == "27") >= 2);
+                Assert.Equal(1, client.Server.Requests.Count(r => r.Channel == "game" && r.Name == "1"));
             }
         }
 
@@ -110,6 +151,8 @@ namespace Wolf.Tests
                 client.Do("click " + LobbyTests.Select + "objects[2]");
                 client.Until(() => client.Value(Lobby) == "狼人玩家", 10);
                 Assert.NotNull(client.Sent("game", "28"));
+                client.Wait(1);
+                Assert.Null(client.Value(LobbyTests.Box));
             }
         }
 

@@ -61,10 +61,11 @@ namespace Wolf.Tests
         [Fact]
         public void AWolfSelfDestructs()
         {
-            using (Client client = Join("1", Day(Frame("2023")), ("23", new[] { Frame("2024", "{\"sit\":\"0\"}"), Frame("2026") })))
+            using (Client client = Join("1", Day(Frame("2023", "{}", 2)), ("23", new[] { Frame("2024", "{\"sit\":\"0\"}"), Frame("2026") })))
             {
                 client.Until(() => client.Value(Hud + "objects[0]") == "hud_dawn", 10);
-                client.Wait(1);
+                Assert.False(UICamera.Run("click " + Hud + "objects[9]"));
+                client.Until(() => !client.Show(Hud + "objects[9]").Contains("disabled"), 5);
                 client.Do("click " + Hud + "objects[9]");
                 client.Until(() => Dead(client, 0) == "state_dead_dead", 10);
                 Assert.NotNull(client.Sent("game", "23"));

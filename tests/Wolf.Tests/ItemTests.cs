@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 using static Wolf.Tests.Table;
@@ -41,10 +42,11 @@ namespace Wolf.Tests
         [Fact]
         public void AGiftGoesToTheChosenSeat()
         {
-            using (Client client = Join("1", Talk(), ("26", new[] { Frame("1026", "{\"djType\":\"rose\",\"lwNumber\":\"4\",\"lwDiamondNum\":\"100\"}"), Frame("2030", "{\"djType\":\"rose\",\"lw_data\":\"0|2\"}") })))
+            using (Client client = Join("1", Talk().Prepend(Frame("2008", "{\"death\":\"1\"}")).ToArray(), ("26", new[] { Frame("1026", "{\"djType\":\"rose\",\"lwNumber\":\"4\",\"lwDiamondNum\":\"100\"}"), Frame("2030", "{\"djType\":\"rose\",\"lw_data\":\"0|2\"}") })))
             {
                 client.Until(() => client.Value(Hud + "objects[3]") == "现在是[1号]玩家发言", 10);
                 client.Do("click " + Hud + "objects[6]");
+                Assert.False(UICamera.Run("click " + Gifts + "objects[3]/objects[4](Clone)#0/objects[1]"));
                 client.Do("click " + Gifts + "objects[3]/objects[4](Clone)#1/objects[1]");
                 client.Do("click " + Gifts + "objects[2]/objects[5](Clone)#6/objects[2]");
                 client.Until(() => client.Sent("game", "26") != null);

@@ -30,7 +30,7 @@ namespace Wolf.Tests
                 Assert.Contains("查验一名玩家的真实身份", client.Value(Tutorial + "objects[3]/objects[4]"));
                 client.Do("drag " + Tutorial + "objects[3]/objects[8] 300 0");
                 client.Frames(15);
-                Assert.StartsWith("[ffff92]▲阵营：狼人阵营", client.Value(Tutorial + "objects[3]/objects[4]"));
+                Assert.Contains("当猎人被狼人杀害", client.Value(Tutorial + "objects[3]/objects[4]"));
                 client.Do("click " + Tutorial + "objects[3]/objects[0]");
                 Assert.Null(client.Value(Tutorial + "objects[3]/objects[4]"));
 
@@ -119,13 +119,13 @@ namespace Wolf.Tests
         {
             using (Client client = LobbyTests.InLobby())
             {
-                UrlPlugin.Open("{\"UrlType\":8,\"path\":\"/Start\",\"mw_slk\":\"start\"}");
+                client.Do("url {\"UrlType\":8,\"path\":\"/Start\",\"mw_slk\":\"start\"}");
                 client.Frames(2);
                 Assert.Equal(0, Waiting());
-                UrlPlugin.Open("{\"UrlType\":8,\"path\":\"/news\",\"mw_slk\":\"none\"}");
+                client.Do("url {\"UrlType\":8,\"path\":\"/news\",\"mw_slk\":\"none\"}");
                 client.Frames(2);
                 Assert.Equal(1, Waiting());
-                UrlPlugin.Open("{\"UrlType\":4,\"path\":\"/Start\",\"mw_slk\":\"start\"}");
+                client.Do("url {\"UrlType\":4,\"path\":\"/Start\",\"mw_slk\":\"start\"}");
                 client.Frames(2);
                 Assert.Equal(1, Waiting());
             }

@@ -89,6 +89,7 @@ namespace Wolf.Tests
             using (Client client = InLobby())
             {
                 client.Until(() => client.Value("LobbyScene/objects[2]/label_text") == "欢迎来到狼人杀");
+                client.Until(() => client.Value("LobbyScene/objects[2]/label_text") == "今晚八点开黑", 15);
             }
         }
 
@@ -160,7 +161,7 @@ namespace Wolf.Tests
         [Fact]
         public void EditingTheProfileSendsFriendInfoTitleAndANewNickname()
         {
-            using (Client client = InLobby())
+            using (Client client = InLobby(s => s["http"]["/user/getUserInfo/?otherUserId=10001"]["playertitle"] = "-1"))
             {
                 const string Modify = "ShareUI/objects[5]/";
                 client.Do("click " + Hud + "objects[1]");
@@ -174,6 +175,8 @@ namespace Wolf.Tests
                 Assert.Equal("北京,海淀", client.Sent("http", "/user/updateMkInfo").Fields["address"]);
                 client.Until(() => client.Value(Self + "objects[4]/objects[0]") == "[ffff92]我想找  :[-] 小哥哥");
 
+                Assert.Contains("UIButton\tdisabled", client.Show(Modify + "objects[1]/objects[0]"));
+                client.Do("click " + Modify + "objects[1]/objects[2]/Toggle_0/objects[0]");
                 client.Do("click " + Modify + "objects[1]/objects[0]");
                 client.Until(() => client.Sent("http", "/user/updateTitle/") != null);
                 Assert.Equal("0", client.Sent("http", "/user/updateTitle/").Fields["playertiltle"]);

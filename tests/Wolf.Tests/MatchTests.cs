@@ -32,6 +32,7 @@ namespace Wolf.Tests
             {
                 client.Do("click " + Menu + "objects[2]");
                 client.Do("click " + Modes + "objects[8]/Toggle_1/objects[0]");
+                Assert.False(UICamera.Run("click " + Modes + "objects[9]/Toggle_1/objects[0]"));
                 client.Do("click " + Modes + "objects[3]");
                 client.Until(() => client.Value(Menu + "objects[4]") == "00:00");
                 Assert.Equal("normal|12|avatar", client.Sent("match", "8000").Fields["mode"]);

@@ -1,7 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using com.brabenor.platform;
+using JavaStandIn;
 using MiniJSON;
+using UnityEngine;
 using Xunit;
 
 namespace Wolf.Tests
@@ -79,6 +83,39 @@ namespace Wolf.Tests
             IDictionary chosen = new Dictionary<string, object> { { "Platform", 7 } };
             multiple.Login(chosen);
             Assert.Equal(7, chosen["Platform"]);
+        }
+
+        [Fact]
+        public void TheMultipleChannelShowsTheViewOfItsLoginTypeAndLogsInThroughItsSubPlatform()
+        {
+            string resources = Engine.ResourcesPath;
+            string plugin = PlatformChannel.ConfigPath;
+            string copy = Path.Combine(Path.GetTempPath(), "wolf-resources-" + System.Guid.NewGuid().ToString("N"));
+            foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(file.Replace(resources, copy)));
+                File.Copy(file, file.Replace(resources, copy));
+            }
+            File.WriteAllText(Path.Combine(copy, "Data", "config_platform.txt"),
+                "{\"Platform\":\"Multiple\",\"MultiplePlatforms\":[4,5],\"Default_Login\":4,\"Default_Pay\":5,\"Features\":{\"LoginType\":\"WeiXin\"}}");
+            PlatformChannel.ConfigPath = plugin.Replace("platform.json", "platform_multiple.json");
+            try
+            {
+                using (Client client = new Client(() => Engine.ResourcesPath = copy))
+                {
+                    Assert.Null(client.Value("AccountScene/objects[4]/objects[8]"));
+                    client.Do("click AccountScene/objects[5]/objects[2]");
+                    client.Until(() => client.Sent("http", "/sso/login") != null);
+                    Assert.Contains("\"Platform\":4", PlatformChannel.Current.Requests.Last(r => r.Key == "Login").Value);
+                    Assert.Contains("\"MultiplePlatforms\":[4,5]", PlatformChannel.Current.Requests.Last(r => r.Key == "InitApp").Value);
+                }
+            }
+            finally
+            {
+                Engine.ResourcesPath = resources;
+                PlatformChannel.ConfigPath = plugin;
+                Directory.Delete(copy, true);
+            }
         }
     }
 }

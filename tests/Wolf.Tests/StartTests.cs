@@ -11,11 +11,6 @@ namespace Wolf.Tests
     {
         const string Login = "AccountScene/objects[4]/";
 
-        static AudioSource Channel(bool loop)
-        {
-            return GameObject.Find("Global/SoundManager").GetComponents<AudioSource>().Last(s => s.loop == loop);
-        }
-
         [Fact]
         public void BootShowsTheVersionAndTheSavedAccount()
         {
@@ -46,12 +41,10 @@ namespace Wolf.Tests
         {
             using (Client client = new Client(() => File.WriteAllText(Path.Combine(Engine.PersistentDataPath, "options"), "Version=1\nBGM=30\nSFX=60\n")))
             {
-                Assert.Equal("BGM_Loading", Channel(true).clip.name);
-                Assert.True(Channel(true).isPlaying);
-                Assert.Equal(0.3f, Channel(true).volume, 3);
+                Assert.Contains("AudioSource\tBGM_Loading loop 0.3\n", client.Show("Global/SoundManager"));
+                Assert.DoesNotContain("SFX_Btn_Click", client.Show("Global/SoundManager"));
                 client.Do("click " + Login + "objects[2]");
-                Assert.Equal("SFX_Btn_Click", Channel(false).clip.name);
-                Assert.Equal(0.6f, Channel(false).volume, 3);
+                Assert.Contains("AudioSource\tSFX_Btn_Click once 0.6\n", client.Show("Global/SoundManager"));
             }
         }
 
@@ -62,9 +55,9 @@ namespace Wolf.Tests
             {
                 Assert.Equal(new long[] { 1001 }, JPushPlugin.Scheduled.Keys.ToArray());
                 Assert.StartsWith("狼人杀|今晚八点", JPushPlugin.Scheduled[1001]);
-                Engine.Broadcast("OnApplicationPause", true);
+                client.Do("pause on");
                 Assert.Equal(new long[] { 1001, 1002 }, JPushPlugin.Scheduled.Keys.OrderBy(k => k).ToArray());
-                Engine.Broadcast("OnApplicationPause", false);
+                client.Do("pause off");
                 Assert.Empty(JPushPlugin.Scheduled);
             }
         }

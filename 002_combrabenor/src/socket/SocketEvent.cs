@@ -3,7 +3,7 @@ namespace com.brabenor.socket
     /// <summary>
     /// What SocketThread reports to its connect listeners. It raises success only as
     /// Connect_Sucess; Connect and Connected, which the match and game servers wait for, are that
-    /// same event.
+    /// same event. A link that drops is Connect_Interupt, which the game server waits for as Error.
     /// </summary>
     public enum SocketEvent
     {
@@ -14,10 +14,10 @@ namespace com.brabenor.socket
         Connect_Timeout,
         Disconnect,
         Ping_Interupt,
-        Error,
         HanderShakeError,
         Reconnecting,
         Connect = Connect_Sucess,
-        Connected = Connect_Sucess
+        Connected = Connect_Sucess,
+        Error = Connect_Interupt
     }
 }

@@ -2,15 +2,21 @@
 // is a reader of typed commands, one a line, which the start hands over:
 //   click PATH          what a tap does: SendMessage("OnClick") on the active object
 //   type PATH TEXT      an input's value (then onChange, onSubmit), or a popup list's choice
-//   drag PATH DX DY     onDragStart/onDrag/onDragEnd, then the scroll view's onDragFinished
+//   drag PATH DX DY     onDragStart, onDrag in small steps over frames, onDragEnd, then the
+//                       scroll view's onDragFinished
 //   key KEYCODE         Input.GetKeyDown(KEYCODE) for one frame
-//   show [PATH]         every active widget under PATH: path, type, text or sprite or value
-//                       (a plain object at PATH that is on screen shows as a GameObject)
+//   show [PATH]         every active widget under PATH: path, type, text or sprite or value,
+//                       `disabled` for a disabled button, and each sound played (clip, loop or
+//                       once, volume); a plain object at PATH that is on screen shows as a GameObject
+//   pause on|off        OnApplicationPause: the app goes to the background and comes back
+//   net none|carrier|wifi  Application.internetReachability
+//   url TEXT            a link, handed to the URL plug-in as the phone's system does
 //   wait SECONDS        the next command waits
 //   quit                Application.Quit
 // This is the screen and the touch of a phone, nothing more.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
@@ -24,9 +30,18 @@ public class UICamera : MonoBehaviour
     public static UICamera current;
     public static int currentTouchID = -1;
     public static TextWriter output = Console.Out;
+    /// <summary>The OnDrag calls a drag is cut into, one a frame.</summary>
+    public const int DragSteps = 10;
 
     static ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+    static readonly Queue<Action> steps = new Queue<Action>();
     static float wait_until;
+
+    /// <summary>No drag is under way.</summary>
+    public static bool Idle
+    {
+        get { return steps.Count == 0; }
+    }
 
     /// <summary>The device: lines of the reader run one by one, in frames, from now on.</summary>
     public static void Listen(TextReader reader)
@@ -43,13 +58,19 @@ public class UICamera : MonoBehaviour
         thread.IsBackground = true;
         thread.Start();
         wait_until = 0;
+        steps.Clear();
         current = new GameObject("UICamera").AddComponent<UICamera>();
     }
 
     void Update()
     {
+        if (steps.Count > 0)
+        {
+            steps.Dequeue()();
+            return;
+        }
         string line;
-        while (Time.time >= wait_until && lines.TryPeek(out line))
+        while (steps.Count == 0 && Time.time >= wait_until && lines.TryPeek(out line))
         {
             lines.TryDequeue(out line);
             Run(line);
@@ -90,6 +111,25 @@ public class UICamera : MonoBehaviour
             case "wait":
                 wait_until = Time.time + Number(rest);
                 return true;
+            case "pause":
+                if (rest != "on" && rest != "off")
+                {
+                    return Say("pause on|off");
+                }
+                Engine.Broadcast("OnApplicationPause", rest == "on");
+                return true;
+            case "net":
+                NetworkReachability[] nets = { NetworkReachability.NotReachable, NetworkReachability.ReachableViaCarrierDataNetwork, NetworkReachability.ReachableViaLocalAreaNetwork };
+                int net = Array.IndexOf(new[] { "none", "carrier", "wifi" }, rest);
+                if (net < 0)
+                {
+                    return Say("net none|carrier|wifi");
+                }
+                Application.internetReachability = nets[net];
+                return true;
+            case "url":
+                JavaStandIn.UrlPlugin.Open(rest);
+                return true;
             case "quit":
                 Application.Quit();
                 return true;
@@ -121,7 +161,7 @@ public class UICamera : MonoBehaviour
         return go;
     }
 
-    /// <summary>A tap reaches an object only when its collider, if it has one, is on.</summary>
+    /// <summary>A tap reaches an object only when its collider and its button, if it has them, are on.</summary>
     public static bool Click(string path)
     {
         GameObject go = OnScreen(path);
@@ -139,6 +179,13 @@ public class UICamera : MonoBehaviour
         foreach (Collider2D c in go.GetComponents<Collider2D>())
         {
             if (!c.enabled)
+            {
+                return Say("not clickable: " + path);
+            }
+        }
+        foreach (UIButton b in go.GetComponents<UIButton>())
+        {
+            if (!b.isEnabled)
             {
                 return Say("not clickable: " + path);
             }
@@ -172,6 +219,7 @@ public class UICamera : MonoBehaviour
         return Say("no input at " + path);
     }
 
+    /// <summary>As a finger moves: the delta in DragSteps parts, one a frame, then the end.</summary>
     public static bool Drag(string path, Vector2 delta)
     {
         GameObject go = OnScreen(path);
@@ -179,14 +227,25 @@ public class UICamera : MonoBehaviour
         {
             return false;
         }
-        go.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
-        go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
-        go.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
-        UIScrollView scroll = go.GetComponentInParent<UIScrollView>();
-        if (scroll != null)
+        if (current == null)
         {
-            scroll.Drag(delta);
+            steps.Clear();
+            current = new GameObject("UICamera").AddComponent<UICamera>();
         }
+        steps.Enqueue(() => go.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver));
+        for (int i = 0; i < DragSteps; i++)
+        {
+            steps.Enqueue(() => go.SendMessage("OnDrag", delta / DragSteps, SendMessageOptions.DontRequireReceiver));
+        }
+        steps.Enqueue(() =>
+        {
+            go.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+            UIScrollView scroll = go.GetComponentInParent<UIScrollView>();
+            if (scroll != null)
+            {
+                scroll.Drag(delta);
+            }
+        });
         return true;
     }
 
@@ -241,6 +300,14 @@ public class UICamera : MonoBehaviour
             else if (c is UIPopupList list)
             {
                 value = list.value;
+            }
+            else if (c is UIButton d && !d.isEnabled)
+            {
+                value = "disabled";
+            }
+            else if (c is AudioSource a && a.clip != null && (a.isPlaying || !a.loop))
+            {
+                value = a.clip.name + (a.loop ? " loop " : " once ") + a.volume.ToString(CultureInfo.InvariantCulture);
             }
             else if ((c is UIEventListener l && (l.onClick != null || l.onPress != null || l.onDrag != null)) || (c is UIButton b && b.onClick.Count > 0))
             {

@@ -5,7 +5,7 @@
 // The blank scene: engine scenes are not written, so where the code reads an object a scene would
 // have held, a blank placeholder stands instead:
 //  1. GameObject.Find of a path that no object (active or not) has creates placeholders along it.
-//  2. GetComponent<T> (or GetComponentInChildren<T>, when no child has one) on a placeholder
+//  2. GetComponent<T> (or GetComponent(s)InChildren<T>, when no child has one) on a placeholder
 //     that has no T adds a T (Awake and OnEnable run).
 //  3. A component added to a placeholder gets named blank children for its serialized
 //     GameObject/Component fields and arrays that are still null ("objects[3]" for a slot).

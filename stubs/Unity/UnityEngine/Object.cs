@@ -356,10 +356,15 @@ namespace UnityEngine
             return GetComponentsInChildren<T>(false);
         }
 
+        /// <summary>A blank placeholder with no T below it gets a T itself (blank scene, rule 2).</summary>
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<T> list = new List<T>();
             Collect(this, includeInactive, list);
+            if (list.Count == 0 && blank && (includeInactive || activeInHierarchy) && GetComponent<T>() is T added)
+            {
+                list.Add(added);
+            }
             return list.ToArray();
         }
 

@@ -284,8 +284,15 @@ namespace com.telsaren.wolf.gameui
             gifts[index].UpdateGift(number);
         }
 
+        /// <summary>
+        /// Only the seats in the list (the living players other than the local one) can be picked.
+        /// </summary>
         internal void SetGiftAvailable(List<int> player_alive, int seat_player)
         {
+            for (int ii = 0; ii < player_index.Length; ii++)
+            {
+                player_index[ii].SetEnable(player_alive.Contains(player_index[ii].GetSeat()));
+            }
         }
 
         /// <summary>

@@ -277,6 +277,9 @@ namespace com.telsaren.wolf.lobbyui
                 {
                     curr_angle -= Angle_Per * cards.Length;
                 }
+                // The cards are laid at the new angle first, so the front card is read from where
+                // they now stand.
+                UpdateCardPostion(curr_angle);
                 int index = GetTargetIndex();
 
                 if (index < 0)
@@ -292,8 +295,6 @@ namespace com.telsaren.wolf.lobbyui
                 {
                     UpdateIdentify(index);
                 }
-
-                UpdateCardPostion(curr_angle);
             }
 
             /// <summary>
