@@ -120,13 +120,10 @@ namespace Wolf.Tests
             using (Client client = LobbyTests.InLobby())
             {
                 client.Do("url {\"UrlType\":8,\"path\":\"/Start\",\"mw_slk\":\"start\"}");
-                client.Frames(2);
                 Assert.Equal(0, Waiting());
                 client.Do("url {\"UrlType\":8,\"path\":\"/news\",\"mw_slk\":\"none\"}");
-                client.Frames(2);
                 Assert.Equal(1, Waiting());
                 client.Do("url {\"UrlType\":4,\"path\":\"/Start\",\"mw_slk\":\"start\"}");
-                client.Frames(2);
                 Assert.Equal(1, Waiting());
             }
         }

@@ -19,6 +19,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -169,26 +170,10 @@ public class UICamera : MonoBehaviour
         {
             return false;
         }
-        foreach (Collider c in go.GetComponents<Collider>())
+        if (go.GetComponents<Collider>().Any(c => !c.enabled) || go.GetComponents<Collider2D>().Any(c => !c.enabled)
+            || go.GetComponents<UIButton>().Any(b => !b.isEnabled))
         {
-            if (!c.enabled)
-            {
-                return Say("not clickable: " + path);
-            }
-        }
-        foreach (Collider2D c in go.GetComponents<Collider2D>())
-        {
-            if (!c.enabled)
-            {
-                return Say("not clickable: " + path);
-            }
-        }
-        foreach (UIButton b in go.GetComponents<UIButton>())
-        {
-            if (!b.isEnabled)
-            {
-                return Say("not clickable: " + path);
-            }
+            return Say("not clickable: " + path);
         }
         selectedObject = go;
         go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
