@@ -171,6 +171,7 @@ namespace com.brabenor.socket
                     AddEvent(evt);
                     break;
                 case SocketEvent.Connect_Interupt:
+                case SocketEvent.Ping_Interupt:
 #if SSL
                     if (client != null)
                     {
@@ -409,7 +410,8 @@ namespace com.brabenor.socket
                         if (queue_send.Count > 0)
                         {
                             byte[] message = queue_send.Peek();
-                            TestTool.Log(SocketThread.tag_socket, "Send On Thread:" + message.Length + "  " + message[0] + "  " + message[1] + "  " + message[2] + "  " + message[3]);
+                            if (message.Length >= 4)
+                                TestTool.Log(SocketThread.tag_socket, "Send On Thread:" + message.Length + "  " + message[0] + "  " + message[1] + "  " + message[2] + "  " + message[3]);
                             if (SendMessage(message))
                             {
                                 lock (queue_send)
