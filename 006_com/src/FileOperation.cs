@@ -47,7 +47,10 @@ public static class FileOperation{
 		StringReader reader = new StringReader(res);
 		
 		string line;
-		while (!string.IsNullOrEmpty(line = reader.ReadLine())) {
+		while ((line = reader.ReadLine()) != null) {
+			if (string.IsNullOrEmpty(line)) {
+				continue;
+			}
 			// Splits on every '=', so a value containing '=' keeps only the part before it.
 			string[] arr = line.Split('=');
 			dic_config.Add(""+arr[0] , ""+arr[1]);
@@ -58,8 +61,7 @@ public static class FileOperation{
 		}
 		dic_config[key] = value ;
 		string text=string.Empty;
-		// Rewritten in dictionary order. Lines after the first blank line were never read, so they
-		// are not written back.
+		// Rewritten in dictionary order, without the blank lines.
 		foreach (KeyValuePair<string , string> ele in dic_config) {
 			text +=ele.Key + "=" + ele.Value +"\n";
 		}

@@ -63,10 +63,14 @@ public static class GameOption
         Dictionary<string, int> tmp = new Dictionary<string, int>();
         StringReader reader = new StringReader(res);
         string line;
-        // Stops at the first empty line. Each line needs '=' and an integer value, or parsing
-        // throws; keys and values are trimmed, and a duplicate key throws.
-        while (string.IsNullOrEmpty(line = reader.ReadLine()) == false)
+        // Empty lines are skipped. Each line needs '=' and an integer value, or parsing throws;
+        // keys and values are trimmed, and a duplicate key throws.
+        while ((line = reader.ReadLine()) != null)
         {
+            if (string.IsNullOrEmpty(line))
+            {
+                continue;
+            }
             int idx = line.IndexOf('=');
             string key = line.Substring(0, idx);
             int val = int.Parse(line.Substring(idx + 1, line.Length - idx - 1).Trim());

@@ -18,7 +18,10 @@ namespace com.brabenor.tool {
             }
             StringReader reader = new StringReader(txt);
             string line;
-            while (!string.IsNullOrEmpty(line = reader.ReadLine())) {
+            while ((line = reader.ReadLine()) != null) {
+                if (string.IsNullOrEmpty(line)) {
+                    continue;
+                }
                 line.Split('=');
                 int index = line.IndexOf('=');
                 string key = line.Substring(0, index);
