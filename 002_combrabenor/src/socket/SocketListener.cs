@@ -85,17 +85,23 @@ namespace com.brabenor.socket
             }
 
             /// <summary>
-            /// Iterates from the end so removals during the loop do not skip entries; handlers
-            /// registered later run first. A once handler is removed before it is invoked, so it
-            /// does not fire twice even if the handler re-enters.
+            /// Iterates a copy from the end, so a handler that removes itself or another during
+            /// the loop neither skips nor repeats an entry; handlers registered later run first. A
+            /// once handler is removed before it is invoked, so it does not fire twice even if the
+            /// handler re-enters.
             /// </summary>
             public void Excute(PayloadProtocol objs)
             {
-                for(int i = list.Count - 1; i>= 0;i --)
+                Method[] methods = list.ToArray();
+                for(int i = methods.Length - 1; i>= 0;i --)
                 {
-                    Method method = list[i];
+                    Method method = methods[i];
                     if(method != null)
                     {
+                        if(!list.Contains(method))
+                        {
+                            continue;
+                        }
                         if(method.once)
                         {
                             list.Remove(method);
@@ -107,7 +113,7 @@ namespace com.brabenor.socket
                     }else
                     {
                         // Null entries are pruned lazily here rather than at registration.
-                        list.RemoveAt(i);
+                        list.Remove(null);
                     }
                 }    
             }

@@ -33,8 +33,11 @@ namespace com.brabenor.tool {
 
         public void CallEvent(T t, params object[] objs) {
             List<OnEvent> funs = GetFunList(t);
-            for (int i = funs.Count - 1; i >= 0; i--) {
-                funs[i](objs);
+            OnEvent[] snapshot = funs.ToArray();
+            for (int i = snapshot.Length - 1; i >= 0; i--) {
+                if (funs.Contains(snapshot[i])) {
+                    snapshot[i](objs);
+                }
             }
         }
     }

@@ -50,10 +50,14 @@ namespace com.brabenor.tool {
             }
 
             public void Excute(object[] objs) {
-                for (int i = list.Count - 1; i >= 0; i--) {
-                    list[i].fun(objs);
-                    if (list[i].once) {
-                        list.RemoveAt(i);
+                Method[] snapshot = list.ToArray();
+                for (int i = snapshot.Length - 1; i >= 0; i--) {
+                    if (!list.Contains(snapshot[i])) {
+                        continue;
+                    }
+                    snapshot[i].fun(objs);
+                    if (snapshot[i].once) {
+                        list.Remove(snapshot[i]);
                     }
                 }
             }
