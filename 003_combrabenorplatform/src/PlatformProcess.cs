@@ -57,7 +57,12 @@ namespace com.brabenor.platform
 
         public IPlatformInstance GetPlatformInstance()
         {
-            return this.platform_interface.GetPlatformInstance();
+            PlatformInterface platform_interface = this.platform_interface;
+            if (platform_interface != null)
+            {
+                return platform_interface.GetPlatformInstance();
+            }
+            return null;
         }
 
 
