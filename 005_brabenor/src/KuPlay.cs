@@ -190,8 +190,9 @@ public class KuPlay : MonoBehaviour
         }
         if (video_data != null)
         {
-            // Only the remote texture is destroyed here; video_data.local is not.
+            // Both the remote and local textures are destroyed here.
             Destroy(video_data.remote);
+            Destroy(video_data.local);
         }
         if (dummyRenderTex != null)
         {
