@@ -170,7 +170,10 @@ public class WebView : MonoBehaviour
         this.m_webView.CleanCache();
         this.m_webView.url = this.m_url;
         this.m_webView.Load();
-        this.m_webView.ShowToolBar(true);
+        if (showtoolbar)
+        {
+            this.m_webView.ShowToolBar(true);
+        }
         this.m_isReLoad = false;
     }
 
@@ -317,8 +320,8 @@ public class WebView : MonoBehaviour
 
     public static bool IsNumeric(string value)
     {
-        // The pattern also matches "", "." and "-", which then pass unquoted.
-        return System.Text.RegularExpressions.Regex.IsMatch(value, @"^[+-]?\d*[.]?\d*$");
+        // The pattern needs at least one digit, so "", "." and "-" are quoted.
+        return System.Text.RegularExpressions.Regex.IsMatch(value, @"^[+-]?(\d+[.]?\d*|[.]\d+)$");
     }
 
     public void AddMessageScheme(string scheme)
