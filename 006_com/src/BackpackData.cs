@@ -190,7 +190,7 @@ public class Backpack
 				{
 					// A matching server_id only adds its count to the existing entry; otherwise a
 					// new list with the item appended replaces the old one.
-					if (item_info.server_id.Equals(ls[i].server_id))
+					if (item_info.server_id != null && item_info.server_id.Equals(ls[i].server_id))
 					{
 						ls[i].number += item_info.number;
 						return ls[i];
