@@ -187,15 +187,15 @@ public class BundleManager : MonoBehaviour {
 			if (data.IsOver ()) {
 				if (data.IsDownLoadSucess ()) 
 				{
-					//写入文件
-					string subpath = data.WriteFile (dir);
-
 					//覆盖并删除旧的，存储新的
 					BundleData exist = GetExsitSource (data.key);
 					if (exist != null) 
 					{
 						DeleteLocal (exist);				
 					}				
+
+					//写入文件
+					string subpath = data.WriteFile (dir);
 
 					//保存到数据中
 					BundleData bundle = new BundleData (data.key, data.version, subpath);
@@ -337,6 +337,7 @@ public class BundleManager : MonoBehaviour {
         {
             WWW www = new WWW(dir+Path.DirectorySeparatorChar+manifest+"Manifest");
             DataLoad load = new DataLoad(exist,www,over); 
+            list_to_load.Add(load);
         }
     }
 	
