@@ -44,7 +44,7 @@ public class CombineMesh : MonoBehaviour {
         Debug.Log("Combine Mesh Result:" + mats.Count + "  " + comInstances.Count);
 
         rootFilter.sharedMesh = new Mesh();
-        rootFilter.sharedMesh.CombineMeshes(comInstances.ToArray(), false, false);
+        rootFilter.sharedMesh.CombineMeshes(comInstances.ToArray(), false, true);
 
         //替换shader
         foreach (Material m in mats)
