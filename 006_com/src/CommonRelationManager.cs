@@ -139,13 +139,15 @@ public class CommonRelationManager : RelationView
     public override void OnDestroy()
     {
         base.OnDestroy();
-        // Webview and Album are not removed here, so those handlers stay registered after destroy.
+        // Webview and Album are removed here too, so no handler stays registered after destroy.
         DataManager.Get<EventManager<ShareEvent>>("event_share").RemoveEvent(ShareEvent.Connecting, OnConnecting);
         DataManager.Get<EventManager<ShareEvent>>("event_share").RemoveEvent(ShareEvent.Loading, OnLoading);
         DataManager.Get<EventManager<ShareEvent>>("event_share").RemoveEvent(ShareEvent.Hint, OnHint);
         DataManager.Get<EventManager<ShareEvent>>("event_share").RemoveEvent(ShareEvent.MessageBox, OnMessageBox);
         DataManager.Get<EventManager<ShareEvent>>("event_share").RemoveEvent(ShareEvent.SelectBox, OnSelectBox);
         DataManager.Get<EventManager<ShareEvent>>("event_share").RemoveEvent(ShareEvent.Log, OnLog);
+        DataManager.Get<EventManager<ShareEvent>>("event_share").RemoveEvent(ShareEvent.Webview, OnWebview);
+        DataManager.Get<EventManager<ShareEvent>>("event_share").RemoveEvent(ShareEvent.Album, OnAlbum);
         DataManager.Get<EventManager<ShareEvent>>("event_share").RemoveEvent(ShareEvent.Clear, OnClear);
      
     }
