@@ -159,9 +159,9 @@ public class GChatSystem : MonoBehaviour
     public void OnReceiveVoice(int userid, string file_id)
     {
         TimeSpan ts = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-        // Unix seconds name the file, so the path is unique only per second. The callbacks below
+        // Unix seconds plus a unique suffix name the file, so each path is unique. The callbacks below
         // find history entries by this path.
-        string name = Convert.ToInt64(ts.TotalSeconds).ToString();
+        string name = Convert.ToInt64(ts.TotalSeconds).ToString() + "_" + Guid.NewGuid().ToString("N");
 
         string downloadpath = Application.persistentDataPath +"/"+ name + "download.dat";
         DownloadRecordedFile(file_id, downloadpath);
