@@ -96,10 +96,14 @@ public class GVoiceRealtime : MonoBehaviour
                 if (code==IGCloudVoice.GCloudVoiceCompleteCode.GV_ON_JOINROOM_SUCC)
                 {
                     // A state still at -1 maps to false here, so the first successful join closes
-                    // mic and speaker; a state already set passes its own value back, and
-                    // OnMic/OnSpeaker return early.
-                    OnMic(new object[] {last_mic==1});
-                    OnSpeaker(new object[] {last_speaker==1});
+                    // mic and speaker; a state already set is cleared and passed back, so the
+                    // engine applies it in the joined room.
+                    bool bMic = last_mic==1;
+                    bool bSpeaker = last_speaker==1;
+                    last_mic = -1;
+                    last_speaker = -1;
+                    OnMic(new object[] {bMic});
+                    OnSpeaker(new object[] {bSpeaker});
                 }
                 TestTool.Log(Tag, "OnJoinRoomComplete ret=" + code+" roomName:"+roomName+" memberID:"+memberID);
             };

@@ -35,7 +35,7 @@ namespace Wolf.Tests
             GVoiceRealtime.evt = new EventManager<GVoiceRealtime.GVoiceEvent>();
             AnalyticsReciver.event_analytics = new EventManager<AnalyticsEvent>();
             JPushPlugin.Scheduled.Clear();
-            gcloud_voice.GCloudVoice.Engine.Init();
+            typeof(gcloud_voice.GCloudVoice).GetField("engine", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(DebugMode).GetField("enable_debug", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             typeof(DebugMode).GetField("debug_role", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, WolfPlayer.Role.Unkown);
             before_boot?.Invoke();

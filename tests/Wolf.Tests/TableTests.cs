@@ -34,6 +34,7 @@ namespace Wolf.Tests
                 Assert.Contains("您的身份是女巫,座位是[1号]", client.Value(Hud + "objects[12]"));
                 Assert.Equal("剩余:3", client.Value(Hud + "objects[14]"));
                 Assert.Contains(GameObject.Find("Global/SoundManager").GetComponents<AudioSource>(), s => s.clip != null && s.clip.name == "Role_Intro_Witch");
+                client.Frames(1);
                 Assert.Equal(new[] { "LRS8888l" }, GCloudVoice.Engine.Rooms.ToArray());
             }
         }

@@ -1,8 +1,10 @@
 // Stand-in for the GCloudVoice SDK (namespace gcloud_voice; GCloudVoiceRole, GCloudVoiceMode and
 // GCloudVoiceErr are the project's own, in gcloud_voice/GCloudVoiceWrap.cs). There is no voice
 // server: each call returns success and its completion event fires on the next Poll. The
-// microphone and speaker are devices: the stand-in keeps their open or closed state. Compiled with
-// the project because it uses those enums.
+// microphone and speaker are devices: the stand-in keeps their open or closed state. As in a real
+// voice room, a room counts as joined once its join completes, the microphone and speaker open only
+// in a joined room, and quitting the last room closes them. Compiled with the project because it
+// uses those enums.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -165,23 +167,35 @@ namespace gcloud_voice
 
         public override int JoinTeamRoom(string roomName, int msTimeout)
         {
-            if (!Rooms.Contains(roomName))
+            completions.Enqueue(() =>
             {
-                Rooms.Add(roomName);
-            }
-            completions.Enqueue(() => OnJoinRoomComplete?.Invoke(GCloudVoiceCompleteCode.GV_ON_JOINROOM_SUCC, roomName, Rooms.IndexOf(roomName)));
+                if (!Rooms.Contains(roomName))
+                {
+                    Rooms.Add(roomName);
+                }
+                OnJoinRoomComplete?.Invoke(GCloudVoiceCompleteCode.GV_ON_JOINROOM_SUCC, roomName, Rooms.IndexOf(roomName));
+            });
             return Log("join " + roomName);
         }
 
         public override int QuitRoom(string roomName, int msTimeout)
         {
             Rooms.Remove(roomName);
+            if (Rooms.Count == 0)
+            {
+                MicOpen = false;
+                SpeakerOpen = false;
+            }
             completions.Enqueue(() => OnQuitRoomComplete?.Invoke(GCloudVoiceCompleteCode.GV_ON_QUITROOM_SUCC, roomName, 0));
             return Log("quit " + roomName);
         }
 
         public override int OpenMic()
         {
+            if (Rooms.Count == 0)
+            {
+                return (int)GCloudVoiceErr.GCLOUD_VOICE_REALTIME_STATE_ERR;
+            }
             MicOpen = true;
             return Log("mic on");
         }
@@ -194,6 +208,10 @@ namespace gcloud_voice
 
         public override int OpenSpeaker()
         {
+            if (Rooms.Count == 0)
+            {
+                return (int)GCloudVoiceErr.GCLOUD_VOICE_REALTIME_STATE_ERR;
+            }
             SpeakerOpen = true;
             return Log("speaker on");
         }
