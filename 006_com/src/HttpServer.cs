@@ -149,17 +149,17 @@ public class HttpServer : MonoBehaviour {
                 {
                     StringBuilder buffer = new StringBuilder();
                     int i = 0;
-                    // Pairs are joined as key=value with '&', values in their string form, e.g.
-                    // {a:1, b:"x"} gives "a=1&b=x".
+                    // Pairs are joined as key=value with '&', keys and values escaped in their string
+                    // form, e.g. {a:1, b:"x"} gives "a=1&b=x".
                     foreach (string key in parameters.Keys)
                     {
                         if (i > 0)
                         {
-                            buffer.AppendFormat("&{0}={1}", key, parameters[key]);
+                            buffer.AppendFormat("&{0}={1}", Uri.EscapeDataString(key), Uri.EscapeDataString(Convert.ToString(parameters[key])));
                         }
                         else
                         {
-                            buffer.AppendFormat("{0}={1}", key, parameters[key]);
+                            buffer.AppendFormat("{0}={1}", Uri.EscapeDataString(key), Uri.EscapeDataString(Convert.ToString(parameters[key])));
                         }
                         i++;
                     }
@@ -200,6 +200,8 @@ public class HttpServer : MonoBehaviour {
                 //是否在连接中超时  
                 if (ar != result)
                 {
+                    myResponse.Close();
+                    myRequest.Abort();
                     return;
                 }
                 using (Stream stream = myResponse.GetResponseStream())
