@@ -45,7 +45,9 @@ public class ScreenShot : MonoBehaviour {
             if (callback.texture != null)
             {
                 list_callback.RemoveAt(i);
-                callback.over(callback.texture.EncodeToJPG());
+                byte[] bytes = callback.texture.EncodeToJPG();
+                Destroy(callback.texture);
+                callback.over(bytes);
             }
         }
 	}
