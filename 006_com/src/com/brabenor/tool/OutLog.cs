@@ -45,7 +45,7 @@ namespace com.brabenor.Tool
 
 				if (WriteTxt) {
 					using (StreamWriter streamWriter = new StreamWriter (outpath, true, Encoding.UTF8)) {
-						streamWriter.WriteLine (GetWriteText ());
+						streamWriter.WriteLine (string.Join (Environment.NewLine, GetWriteText ().ToArray ()));
 					}
 				}
 
@@ -54,7 +54,7 @@ namespace com.brabenor.Tool
 
 				// The callback gets the same list instance, which is cleared right after, so a
 				// receiver must copy it to keep it.
-				Clean ();
+				writeString.Clear ();
 			}
 		}
 		
