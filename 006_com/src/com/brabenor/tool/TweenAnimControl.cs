@@ -42,9 +42,6 @@ namespace com.brabenor.tool
             // Callbacks left from earlier plays are cleared, so only the given callback runs.
             tp.onFinished.Clear();
             EventDelegate.Add(tp.onFinished, call, oneShot);
-            // Only the position helper also calls SetOnFinished with the same callback after
-            // adding it, so that callback may be registered twice and run twice per finish.
-            tp.SetOnFinished(call);
             // Resetting first makes the tween play from "from" even when it was midway or
             // finished.
             tp.ResetToBeginning();
