@@ -150,6 +150,10 @@ namespace com.brabenor.ui
                 {
                     isPlay = false;
                 }
+                else
+                {
+                    curr_offset = clip_rect.z + out_offset;
+                }
             }
             UpdateMessage();
             UpdatePostion();
