@@ -201,6 +201,7 @@ namespace com.brabenor.ui
         /// </summary>
         class TextureLoad
         {
+            private const string LoadedTextureName = "UITool_LoadedIcon";
             private UITexture texture;
             public TextureLoad(UITexture tex, string icon, ResourceCache cache)
             {
@@ -217,10 +218,16 @@ namespace com.brabenor.ui
 
                     // The 0x0 size is a placeholder; LoadImage resizes the texture to the image.
                     Texture2D tex = new Texture2D(0, 0, TextureFormat.ARGB32, false);
+                    tex.name = LoadedTextureName;
                     tex.LoadImage(data);
                     tex.anisoLevel = 0;
 
+                    Texture old = texture.mainTexture;
                     texture.mainTexture = tex;
+                    if (old != null && old.name == LoadedTextureName)
+                    {
+                        UnityEngine.Object.Destroy(old);
+                    }
 
                 }
             }
