@@ -533,7 +533,7 @@ namespace com.telsaren.wolf.lobby
         void OnSysNotice(WWWServer.Result result, byte[] data)
         {
             IDictionary obj_ret = BaseServer.GetPayload(data);
-            if (CheckProtocol(obj_ret, LobbyProcesser.ErrorLevel.Show))
+            if (ping_sys_notice != null && CheckProtocol(obj_ret, LobbyProcesser.ErrorLevel.Show))
             {
                 ping_sys_notice.OnPong();
                 string info = CollectionTool.GetValue<string>(obj_ret, "sysNotice");
