@@ -28,6 +28,7 @@ namespace com.telsaren.wolf.lobby
 
         public LoginInfo login_data;
         string match_mode;
+        private bool connect_pending;
 
         private enum Req
         {
@@ -224,7 +225,8 @@ namespace com.telsaren.wolf.lobby
             if (socket.IsConnect())
             {
                 Disconnect();
-                DataManager.Get<DelayTimer>("delay_timer").Add(DoConnect, 1.0f);
+                connect_pending = true;
+                DataManager.Get<DelayTimer>("delay_timer").Add(DoDelayedConnect, 1.0f);
             }
             else
             {
@@ -233,8 +235,17 @@ namespace com.telsaren.wolf.lobby
 
         }
 
+        private void DoDelayedConnect(params object[] objs)
+        {
+            if (connect_pending)
+            {
+                DoConnect(objs);
+            }
+        }
+
         private void DoConnect(params object[] objs)
         {
+            connect_pending = false;
             LoginConfig config = DataManager.Get<LoginConfig>("login_config");
             string match_server = config.match_server;
             // The configured value must read "host:port"; a missing port throws on sp[1].
@@ -265,6 +276,7 @@ namespace com.telsaren.wolf.lobby
         internal void Disconnect()
         {
             TestTool.Log(tag_lobby, "Diconnect Match:");
+            connect_pending = false;
             socket.RemoveConnect(OnConnect);
             if (socket.IsConnect())
             {
