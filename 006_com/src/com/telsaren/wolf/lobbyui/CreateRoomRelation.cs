@@ -321,6 +321,10 @@ namespace com.telsaren.wolf.lobbyui
                 // This restores the position saved in the constructor, undoing the move made when
                 // the config held a single preset.
                 model_tucheng.transform.localPosition = tucheng_init_position;
+                btn_add.gameObject.SetActive(true);
+                btn_minus.gameObject.SetActive(true);
+                model_tubian.SetActive(true);
+                model_tucheng.SetActive(true);
             }
         }
     }
