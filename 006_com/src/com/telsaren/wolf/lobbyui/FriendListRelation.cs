@@ -603,10 +603,10 @@ namespace com.telsaren.wolf.lobbyui
                 if (friend_info != null && friend_info.Length > 0)
                 {
                     // Grows the requested page size with the number of rows received. With
-                    // page_size 10, the divisor is 10 * 0.1 = 1, so 10 rows give 10 + 10 * 10 =
-                    // 110 and 3 rows give 10 + 3 * 10 = 40. GetCurrPageSize and GetNextPageSize
+                    // page_size 10, the divisor is 10, so 10 rows give 10 + 1 * 10 =
+                    // 20 and 3 rows give 10 + 0 * 10 = 10. GetCurrPageSize and GetNextPageSize
                     // then build on this value.
-                    curr_page_size = page_size + Mathf.FloorToInt(friend_info.Length / (page_size * 0.1f)) * page_size;
+                    curr_page_size = page_size + Mathf.FloorToInt(friend_info.Length / (float)page_size) * page_size;
                     friends = new FriendRelaion[friend_info.Length];
                     string select_id = string.Empty;
                     for (int i = 0; i < friends.Length; i++)
@@ -638,6 +638,11 @@ namespace com.telsaren.wolf.lobbyui
                             select_id = curr_select_friend.user_id;
                             friend.UserInfoSelect(true);
                         }
+                    }
+                    if (string.IsNullOrEmpty(select_id))
+                    {
+                        curr_select_friend = friend_info[0];
+                        friends[0].UserInfoSelect(true);
                     }
                     UITool.ResetGrid(scroll, grid);
                 }
