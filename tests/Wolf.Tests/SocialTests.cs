@@ -16,7 +16,14 @@ namespace Wolf.Tests
         [Fact]
         public void ARecordOpensItsResultAndItsReplay()
         {
-            using (Client client = LobbyTests.InLobby())
+            using (Client client = LobbyTests.InLobby(s =>
+            {
+                JsonObject six = s["http"]["/user/findHistoryGameByGameId"].AsObject();
+                JsonObject seven = six.DeepClone().AsObject();
+                seven["matchUsers"] = ((string)six["matchUsers"]).Replace("}]", "}, {\"nickname\": \"玩家7\", \"head\": \"D:6\", \"avater\": \"a\", \"sex\": \"1\", \"user_id\": \"20006\", \"sit\": \"6\"}]");
+                seven["replays"] = ((string)six["replays"]).Replace("\"good_side\": [", "\"good_side\": [{\"sit\": \"6\", \"role\": \"12\"}, ");
+                s["http"]["/user/findHistoryGameByGameId"] = new JsonArray(six.DeepClone(), seven);
+            }))
             {
                 client.Do("click " + Hud + "objects[6]");
                 client.Until(() => client.Value("LobbyScene/objects[9]/objects[3]/objects[1](Clone)#0/objects[4]") == "6人屠边局");
@@ -32,6 +39,13 @@ namespace Wolf.Tests
                 Assert.Equal("参与竞选:[1号],[4号]\\n竞选结果:[4号]当选警长", client.Value("ShareUI/objects[1]/objects[2]/objects[3](Clone)#1/objects[1]"));
                 Assert.Equal("死亡讯息:[2号],[6号]死亡\\n公投讯息:无人被公投出局", client.Value("ShareUI/objects[1]/objects[2]/objects[3](Clone)#4/objects[1]"));
                 Assert.Equal("sprite_identify_werewolf", client.Value("ShareUI/objects[1]/objects[6]/objects[8](Clone)#2/objects[2]"));
+
+                client.Do("click ShareUI/objects[1]/objects[0]");
+                client.Do("click ShareUI/objects[0]/objects[13]");
+                client.Do("click LobbyScene/objects[9]/objects[3]/objects[1](Clone)#0/objects[5]");
+                client.Until(() => client.Value("ShareUI/objects[0]/objects[0]") == "game_result_win");
+                client.Do("click ShareUI/objects[0]/objects[9]");
+                Assert.Equal("sprite_identify_hunter", client.Value("ShareUI/objects[1]/objects[6]/objects[8](Clone)#2/objects[2]"));
             }
         }
 

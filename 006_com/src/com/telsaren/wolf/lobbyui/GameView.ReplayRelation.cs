@@ -41,8 +41,8 @@ namespace com.telsaren.wolf.lobbyui
             base.OnEnable();
         }
         /// <summary>
-        /// Round cards are rebuilt on each ShowReplay. Player seats are built once and reused
-        /// afterwards.
+        /// Round cards are rebuilt on each ShowReplay. Player seats are reused while the player
+        /// count stays the same and rebuilt when it changes.
         /// </summary>
         RoundRelation[] rounds;
         RelationLink prefab_player;
@@ -51,11 +51,19 @@ namespace com.telsaren.wolf.lobbyui
         Transform pos_rb;
         ReplayerRelation[] players;
         /// <summary>
-        /// Seat views are created only on the first call, sized to that call's info.Length. Later
-        /// calls only refresh them, so info must not grow longer than the first call's array.
+        /// Seat views are created sized to info.Length. Later calls with the same length only
+        /// refresh them; a different length rebuilds them.
         /// </summary>
         internal void InitPlayer(WolfPlayer[] info, int seat_player)
         {
+            if (players != null && players.Length != info.Length)
+            {
+                for (int j = 0; j < players.Length; j++)
+                {
+                    Object.Destroy(players[j].GetGameObject());
+                }
+                players = null;
+            }
             if (players == null)
             {
                 Transform root = GetGameObject().transform;
