@@ -101,8 +101,8 @@ public class ModifyInfoRelation:RelationView {
 
 	}
 	/// <summary>
-	/// Only when the chosen area differs from the saved one is the sub-area list reloaded and reset
-	/// to its first entry.
+	/// The sub-area list is reloaded for the chosen area; it resets to its first entry unless the
+	/// saved area is chosen again, which restores the saved sub-area.
 	/// </summary>
 	void OnAreaPoplist (int index)
 	{
@@ -112,6 +112,9 @@ public class ModifyInfoRelation:RelationView {
 		poplist_area_2.SetItems(area_2);
 		poplist_area_2.SetSelect(area_2[0]);
 			OnPopChange(index);
+		}else{
+		poplist_area_2.SetItems(WolfTextInfo.Area_List_2[index]);
+		poplist_area_2.SetSelect(detail_player.friend_info.area_2);
 		}
 	}
 
