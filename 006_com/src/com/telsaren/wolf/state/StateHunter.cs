@@ -56,6 +56,7 @@ namespace com.telsaren.wolf.state
         public override void OnStateEnter(params object[] ps)
         {
             curr_event = HunterEvent.None;
+            index_select = MessageTool.INVALID;
             Dictionary<string, object> dic = ps[0] as Dictionary<string, object>;
             float time = WolfParse.GetTime(dic, "time");
             if (time > 0)
