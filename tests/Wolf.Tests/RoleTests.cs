@@ -22,6 +22,14 @@ namespace Wolf.Tests
                 client.Until(() => client.Value("WolfScene/objects[8]/objects[0]") == "sprite_identify_werewolf", 5);
                 Assert.Equal("4", client.Sent("game", "11").Fields["oprt"]);
             }
+            using (Client client = Join("10", Night("{\"time\":\"15000\"}")))
+            {
+                client.Until(() => client.Value(Hud + "objects[3]") == "预言家请验人", 8);
+                client.Do("click WolfScene/objects[8]/objects[1]");
+                client.Do("click " + Seat(client, 4));
+                client.Wait(0.5f);
+                Assert.Equal("-1", client.Sent("game", "11").Fields["oprt"]);
+            }
         }
 
         [Fact]
@@ -94,6 +102,9 @@ namespace Wolf.Tests
                 client.Until(() => client.Value(Hud + "objects[3]") == "请选择要枪杀的玩家", 8);
                 client.Do("click WolfScene/objects[15]/objects[0]");
                 client.Until(() => client.Sent("game", "18") != null);
+                Assert.Equal("-1", client.Sent("game", "18").Fields["kill_who"]);
+                client.Do("click " + Seat(client, 1));
+                client.Wait(0.5f);
                 Assert.Equal("-1", client.Sent("game", "18").Fields["kill_who"]);
             }
         }

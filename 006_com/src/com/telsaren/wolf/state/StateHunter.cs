@@ -102,6 +102,7 @@ namespace com.telsaren.wolf.state
             if (!game.IsPlayerIndexValid(index))
             {
                 game.GetServer().RequestShot(index_select);
+                game.GetUI().GetPlayerManager().RegistSelect(null);
             }
             else
             {

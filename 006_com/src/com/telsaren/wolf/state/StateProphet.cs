@@ -116,6 +116,7 @@ namespace com.telsaren.wolf.state {
             if(!game.IsPlayerIndexValid(index))
             {
                 game.GetServer().RequestProphet(index);
+                game.GetUI().GetPlayerManager().RegistSelect(null);
                 game.GetUI().GetProphet().ShowButton(false);
                 return;
             }
