@@ -60,6 +60,13 @@ namespace Wolf.Tests
                 client.Until(() => client.Sent("game", "11") != null);
                 Assert.Equal("DY|5", client.Sent("game", "11").Fields["oprt"]);
             }
+            JsonObject[] dead_witch = Day(Frame("2008", "{\"death\":\"0\"}"), State("300", "\"time\":\"20000\"", 4), Frame("2005", "{\"time\":\"15000\",\"data\":\"DY|JY|-1\"}", 2), State("600", "", 2));
+            using (Client client = Join("11", dead_witch))
+            {
+                client.Until(() => client.Value(Hud + "objects[0]") == "hud_dark" && Dead(client, 0) == "state_dead_dead", 15);
+                client.Until(() => client.Value(Hud + "objects[0]") == "hud_dawn", 8);
+                Assert.Equal("state_dead_dead", Dead(client, 0));
+            }
         }
 
         [Fact]

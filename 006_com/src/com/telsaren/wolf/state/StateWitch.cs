@@ -38,6 +38,8 @@ namespace com.telsaren.wolf.state {
             IDictionary dic = ps[0] as IDictionary;
 
             float time = WolfParse.GetTime(dic, "time");
+            index_dead = -1;
+            index_posion = -1;
             if(time > 0)
             {
                 index_posion = -1;
