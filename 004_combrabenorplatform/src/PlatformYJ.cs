@@ -17,16 +17,16 @@ namespace com.brabenor.platform
         public void InitPlatform(IDictionary ji)
         {
             PlatformConfig config = PlatformFactory.config;
-            string value = config.GetValue("ali_partner");
-            string str2 = config.GetValue("ali_seller");
-            string str3 = config.GetValue("ali_url_server");
-            string str4 = config.GetValue("Weixin_App_ID");
-            JSONInput.Add(ji, "Ali_Partner", value);
-            JSONInput.Add(ji, "Ali_Seller", str2);
+            string partner = config.GetValue("ali_partner");
+            string seller = config.GetValue("ali_seller");
+            string url_server = config.GetValue("ali_url_server");
+            string weixin_id = config.GetValue("Weixin_App_ID");
+            JSONInput.Add(ji, "Ali_Partner", partner);
+            JSONInput.Add(ji, "Ali_Seller", seller);
             // The payment server address is stored under the shared Push_SERVER key, not under an
             // Ali-specific name.
-            JSONInput.Add(ji, InputKey.Push_SERVER, str3);
-            JSONInput.Add(ji, "Weixin_ID", str4);
+            JSONInput.Add(ji, InputKey.Push_SERVER, url_server);
+            JSONInput.Add(ji, "Weixin_ID", weixin_id);
         }
 
         public void Login(IDictionary ji)

@@ -34,8 +34,8 @@ public class Album : MonoBehaviour
     private IEnumerator LoadTexture(string name)
     {
         Debug.Log("LoadTexture   name= " + name);
-        string str2 = "file://" + Application.persistentDataPath + "/" + name;
-        using (WWW www = new WWW(str2))
+        string url = "file://" + Application.persistentDataPath + "/" + name;
+        using (WWW www = new WWW(url))
         {
             yield return www;
             if (www.error == null)

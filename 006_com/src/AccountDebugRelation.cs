@@ -47,8 +47,8 @@ public class AccountDebugRelation : RelationView
         Debug.Log("Load Robot");
 
         System.IO.StringReader reader = new System.IO.StringReader(str);
-        List<string> list1 = new List<string>();
-        List<string> list2 = new List<string>();
+        List<string> names = new List<string>();
+        List<string> psws = new List<string>();
         string line = string.Empty;
         while (!string.IsNullOrEmpty(line = reader.ReadLine()))
         {
@@ -56,11 +56,11 @@ public class AccountDebugRelation : RelationView
                 continue;
 
             string[] strs = line.Split(',');
-            list1.Add(strs[0]);
-            list2.Add(strs[1]);
+            names.Add(strs[0]);
+            psws.Add(strs[1]);
         }
 
-        CallEvent<AccountDebugRelation.Event>(Event.Login, list1, list2);
+        CallEvent<AccountDebugRelation.Event>(Event.Login, names, psws);
     }
     void OnStart( GameObject go)
     {

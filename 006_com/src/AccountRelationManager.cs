@@ -434,12 +434,12 @@ public class AccountRelationManager : RelationManager
                 string username = dic[ "username" ] as string;
                 string password = (string)dic[ "password" ];
 
-                Dictionary<string, object> dic2 = new Dictionary<string, object>();
-                dic2.Add("username", username);
-                dic2.Add("type", "normal");
-                dic2.Add("password", password);
+                Dictionary<string, object> login = new Dictionary<string, object>();
+                login.Add("username", username);
+                login.Add("type", "normal");
+                login.Add("password", password);
 
-                StartLogin(dic2);
+                StartLogin(login);
             }
         }
     }

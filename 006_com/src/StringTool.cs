@@ -15,8 +15,8 @@ public static class StringTool
     /// </summary>
     public static string GetCoinText(int coin, bool sub = false)
     {
-        string str = string.Empty;
-        string str2 = string.Empty;
+        string number = string.Empty;
+        string template = string.Empty;
 
         bool FushuFlag = false;
         // The sign is stripped and put back in front of the formatted text, so the trimming below
@@ -30,86 +30,86 @@ public static class StringTool
         {
             // Example: 250000000 becomes 2.5 with the hundred-million template.
             float temp = (float)coin * 0.00000001f;
-            str = temp.ToString();
+            number = temp.ToString();
             if (sub)
             {
-                str2 = DatasetText.GetText("Coin_Hundred_Billion_Sub");
+                template = DatasetText.GetText("Coin_Hundred_Billion_Sub");
             }
             else
             {
-                str2 = DatasetText.GetText("Coin_Hundred_Billion");
+                template = DatasetText.GetText("Coin_Hundred_Billion");
             }
         }
         else if (coin >= 10000)
         {
             float temp = (float)coin * 0.0001f;
-            str = temp.ToString();
+            number = temp.ToString();
             if (sub)
             {
-                str2 = DatasetText.GetText("Coin_Ten_Thousand_Sub");
+                template = DatasetText.GetText("Coin_Ten_Thousand_Sub");
             }
             else
             {
-                str2 = DatasetText.GetText("Coin_Ten_Thousand");
+                template = DatasetText.GetText("Coin_Ten_Thousand");
             }
 
         }
         else
         {
-            str = coin.ToString();
-            str2 = DatasetText.GetText("Coin");
+            number = coin.ToString();
+            template = DatasetText.GetText("Coin");
         }
         // Keeps at most four characters: 1.2345 becomes 1.23, 1.005 becomes 1, 12.05 becomes 12,
         // 123.4 becomes 123.
-        if (str.Length > 4)
+        if (number.Length > 4)
         {
-            int index = str.IndexOf(".");
+            int index = number.IndexOf(".");
             // Trailing zeros are dropped: 1.205 becomes 1.2 rather than 1.20.
             if (index == 1)
             {
-                if (str[2] == '0' && str[3] == '0')
+                if (number[2] == '0' && number[3] == '0')
                 {
-                    str = str.Substring(0, 1);
+                    number = number.Substring(0, 1);
                 }
-                else if (str[3] == '0')
+                else if (number[3] == '0')
                 {
-                    str = str.Substring(0, 3);
+                    number = number.Substring(0, 3);
                 }
                 else
                 {
-                    str = str.Substring(0, 4);
+                    number = number.Substring(0, 4);
                 }
 
             }
             else if (index == 2)
             {
-                if (str[3] == '0')
+                if (number[3] == '0')
                 {
-                    str = str.Substring(0, 2);
+                    number = number.Substring(0, 2);
                 }
                 else
                 {
-                    str = str.Substring(0, 4);
+                    number = number.Substring(0, 4);
                 }
             }
             else if (index == 3)
             {
-                str = str.Substring(0, 3);
+                number = number.Substring(0, 3);
             }
             else
             {
-                str = str.Substring(0, 4);
+                number = number.Substring(0, 4);
             }
         }
 
         if (FushuFlag)
         {
             // The minus sign goes before the whole template, not before the number inside it.
-            return "-" + string.Format(str2, str);
+            return "-" + string.Format(template, number);
         }
         else
         {
-            return string.Format(str2, str);
+            return string.Format(template, number);
         }
 
     }
@@ -120,22 +120,22 @@ public static class StringTool
     /// </summary>
     public static string GetTimeString(float clock)
     {
-        int num = (int)(clock + 0.5f);
-        int num2 = num / 60;
-        int num3 = num - num2 * 60;
-        if (num2 < 10 && num3 < 10)
+        int seconds = (int)(clock + 0.5f);
+        int minutes = seconds / 60;
+        int rest = seconds - minutes * 60;
+        if (minutes < 10 && rest < 10)
         {
-            return string.Format("0{0}:0{1}", num2, num3);
+            return string.Format("0{0}:0{1}", minutes, rest);
         }
-        if (num2 < 10)
+        if (minutes < 10)
         {
-            return string.Format("0{0}:{1}", num2, num3);
+            return string.Format("0{0}:{1}", minutes, rest);
         }
-        if (num3 < 10)
+        if (rest < 10)
         {
-            return string.Format("{0}:0{1}", num2, num3);
+            return string.Format("{0}:0{1}", minutes, rest);
         }
-        return string.Format("{0}:{1}", num2, num3);
+        return string.Format("{0}:{1}", minutes, rest);
     }
 
     internal static string Format(this string p)

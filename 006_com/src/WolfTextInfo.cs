@@ -50,18 +50,18 @@ public static class WolfTextInfo {
         string str = Resources.Load<TextAsset>("Data/area_list").text;
         StringReader reader = new StringReader(str);
         string line = string.Empty;
-        List<string> list1 = new List<string>();
-        List<string[]> list2 = new List<string[]>();
+        List<string> areas = new List<string>();
+        List<string[]> sub_areas = new List<string[]>();
         // Reading stops at the first empty line; each line before it must contain '#', as in
         // "area#sub1,sub2".
         while (!string.IsNullOrEmpty(line = reader.ReadLine())) {
             string[] ss = line.Split('#');
-            list1.Add(ss[0]);
-            string[] s2 = ss[1].Split(',');
-            list2.Add(s2);
+            areas.Add(ss[0]);
+            string[] subs = ss[1].Split(',');
+            sub_areas.Add(subs);
         }
-        Area_List_1 = list1.ToArray();
-        Area_List_2 = list2.ToArray();
+        Area_List_1 = areas.ToArray();
+        Area_List_2 = sub_areas.ToArray();
     }
     internal static string GetTitle(int playertitle) {
         // Any title outside the table shows as "-".

@@ -344,8 +344,8 @@ namespace com.brabenor.socket
 
             Stream ssl = client.GetSteam();
             Reset(data_head);
-            int num1 = ReadBlock(data_head, 0, 4, ssl);
-            TestTool.Log(SocketThread.tag_socket, "Read Message b:" + num1+"  "+ data_head[0] + "  " + data_head[1]+ "  " + data_head[2]+ "  " + data_head[3]);
+            int count = ReadBlock(data_head, 0, 4, ssl);
+            TestTool.Log(SocketThread.tag_socket, "Read Message b:" + count+"  "+ data_head[0] + "  " + data_head[1]+ "  " + data_head[2]+ "  " + data_head[3]);
             if (data_head[0] == HEAD[0] && data_head[1] == HEAD[1] && data_head[2] == HEAD[2] && data_head[3] == HEAD[3])
             {
                 Reset(data_int);

@@ -63,9 +63,9 @@ namespace com.telsaren.wolf.lobby
             {
                 case MailListRelation.Event.Mail_Update:
                 {
-                    int num = (int) objs[0];
-                    int num2 = (int) objs[1];
-                    this.RequestMailList(num, num2);
+                    int offset = (int) objs[0];
+                    int rows = (int) objs[1];
+                    this.RequestMailList(offset, rows);
                     break;
                 }
                 // Read and Recieve both mark the mail read on the server and are handled the same
@@ -92,15 +92,15 @@ namespace com.telsaren.wolf.lobby
         /// </summary>
         private void OnFriend(FriendListRelation.Event evt, params object[] objs)
         {
-            string str = string.Empty;
+            string friend_id = string.Empty;
             switch (evt)
             {
                 // The friend is marked read in the UI before the server reply, and the profile is
                 // then fetched through the main server.
                 case FriendListRelation.Event.Read:
-                    str = objs[0] as string;
-                    base.GetProcesser().GetUI().GetFriend().SetFriendState(str, true);
-                    base.GetProcesser().GetServer().RequestUserInfo(str);
+                    friend_id = objs[0] as string;
+                    base.GetProcesser().GetUI().GetFriend().SetFriendState(friend_id, true);
+                    base.GetProcesser().GetServer().RequestUserInfo(friend_id);
                     break;
 
                 // Both list events carry (page number, page size); only the endpoint they reach
@@ -108,15 +108,15 @@ namespace com.telsaren.wolf.lobby
                 case FriendListRelation.Event.MyFriend:
                 case FriendListRelation.Event.NewFriend:
                 {
-                    int num = (int) objs[0];
-                    int num2 = (int) objs[1];
+                    int page_num = (int) objs[0];
+                    int page_size = (int) objs[1];
                     if (evt == FriendListRelation.Event.MyFriend)
                     {
-                        this.RequestFriendList(num, num2);
+                        this.RequestFriendList(page_num, page_size);
                     }
                     else if (evt == FriendListRelation.Event.NewFriend)
                     {
-                        this.RequestFriendApplyList(num, num2);
+                        this.RequestFriendApplyList(page_num, page_size);
                     }
                     break;
                 }
@@ -127,18 +127,18 @@ namespace com.telsaren.wolf.lobby
                     break;
 
                 case FriendListRelation.Event.Agreed:
-                    str = objs[0] as string;
-                    this.RequestFriendAudit(str, true);
+                    friend_id = objs[0] as string;
+                    this.RequestFriendAudit(friend_id, true);
                     break;
 
                 case FriendListRelation.Event.Repulse:
-                    str = objs[0] as string;
-                    this.RequestFriendAudit(str, false);
+                    friend_id = objs[0] as string;
+                    this.RequestFriendAudit(friend_id, false);
                     break;
 
                 case FriendListRelation.Event.Delete:
-                    str = objs[0] as string;
-                    this.RequestFriendDelete(str);
+                    friend_id = objs[0] as string;
+                    this.RequestFriendDelete(friend_id);
                     break;
 
                 case FriendListRelation.Event.DeleteNotify:
@@ -223,34 +223,34 @@ namespace com.telsaren.wolf.lobby
                 List<FriendInfo> list = new List<FriendInfo>();
                 // Indexing a key that is not present in a Hashtable-backed payload returns null,
                 // so "as" yields null and the list stays empty.
-                List<object> list2 = payload["list"] as List<object>;
-                if ((list2 != null) && (list2.Count > 0))
+                List<object> records = payload["list"] as List<object>;
+                if ((records != null) && (records.Count > 0))
                 {
-                    for (int i = 0; i < list2.Count; i++)
+                    for (int i = 0; i < records.Count; i++)
                     {
-                        string str2 = list2[i] as string;
-                        if (!string.IsNullOrEmpty(str2))
+                        string record = records[i] as string;
+                        if (!string.IsNullOrEmpty(record))
                         {
-                            list.Add(new FriendInfo(str2));
+                            list.Add(new FriendInfo(record));
                         }
                     }
                 }
-                int num2 = 0;
-                int num3 = 0;
+                int total = 0;
+                int online = 0;
                 if (payload.Contains("total"))
                 {
                     // The direct cast needs the JSON number to be boxed as an int; a long or
                     // double boxed value would throw.
-                    num2 = (int) payload["total"];
+                    total = (int) payload["total"];
                 }
                 if (payload.Contains("online"))
                 {
-                    num3 = (int) payload["online"];
+                    online = (int) payload["online"];
                 }
-                base.GetProcesser().GetUI().GetFriend().UpdateFriendList(list.ToArray(), num2, FriendListRelation.FriendListType.NewFriend);
+                base.GetProcesser().GetUI().GetFriend().UpdateFriendList(list.ToArray(), total, FriendListRelation.FriendListType.NewFriend);
                 // The label shows the pending total only; the online count read above is not shown
                 // for this list.
-                base.GetProcesser().GetUI().GetFriend().SetOnlineLabel(num2.ToString());
+                base.GetProcesser().GetUI().GetFriend().SetOnlineLabel(total.ToString());
             }
         }
 
@@ -270,31 +270,31 @@ namespace com.telsaren.wolf.lobby
             if (base.CheckProtocol(payload, LobbyProcesser.ErrorLevel.Show))
             {
                 List<FriendInfo> list = new List<FriendInfo>();
-                List<object> list2 = payload["list"] as List<object>;
-                if ((list2 != null) && (list2.Count > 0))
+                List<object> records = payload["list"] as List<object>;
+                if ((records != null) && (records.Count > 0))
                 {
-                    for (int i = 0; i < list2.Count; i++)
+                    for (int i = 0; i < records.Count; i++)
                     {
-                        string str2 = list2[i] as string;
-                        if (!string.IsNullOrEmpty(str2))
+                        string record = records[i] as string;
+                        if (!string.IsNullOrEmpty(record))
                         {
-                            list.Add(new FriendInfo(str2));
+                            list.Add(new FriendInfo(record));
                         }
                     }
                 }
-                int num2 = 0;
-                int num3 = 0;
+                int total = 0;
+                int online = 0;
                 if (payload.Contains("total"))
                 {
-                    num2 = (int) payload["total"];
+                    total = (int) payload["total"];
                 }
                 if (payload.Contains("online"))
                 {
-                    num3 = (int) payload["online"];
+                    online = (int) payload["online"];
                 }
-                base.GetProcesser().GetUI().GetFriend().UpdateFriendList(list.ToArray(), num2, FriendListRelation.FriendListType.MyFriend);
+                base.GetProcesser().GetUI().GetFriend().UpdateFriendList(list.ToArray(), total, FriendListRelation.FriendListType.MyFriend);
                 // Displayed as "online/total", for example 3 online of 12 gives "3/12".
-                base.GetProcesser().GetUI().GetFriend().SetOnlineLabel(num3 + "/" + num2);
+                base.GetProcesser().GetUI().GetFriend().SetOnlineLabel(online + "/" + total);
             }
         }
 
@@ -387,8 +387,8 @@ namespace com.telsaren.wolf.lobby
             IDictionary payload = BaseServer.GetPayload(data);
             if (base.CheckProtocol(payload, LobbyProcesser.ErrorLevel.Show))
             {
-                string str = CollectionTool.GetValue<string>(payload, "msg");
-                MessageTool.Hint(str);
+                string msg = CollectionTool.GetValue<string>(payload, "msg");
+                MessageTool.Hint(msg);
             }
         }
 
