@@ -57,7 +57,6 @@ namespace com.brabenor.platform
 
         public IPlatformInstance GetPlatformInstance()
         {
-            PlatformInterface platform_interface = this.platform_interface;
             if (platform_interface != null)
             {
                 return platform_interface.GetPlatformInstance();
@@ -178,7 +177,6 @@ namespace com.brabenor.platform
         public void ShowMoreGame()
         {
             IDictionary dic = new Dictionary<string, object>();
-            PlatformInterface platform_interface = this.platform_interface;
             if (platform_interface != null)
             {
                 platform_interface.MoreGame(dic);
@@ -192,7 +190,6 @@ namespace com.brabenor.platform
         public bool Exit()
         {
             IDictionary dic = new Dictionary<string, object>();
-            PlatformInterface platform_interface = this.platform_interface;
             if ((platform_interface != null) && platform_interface.HasFeature(PlatformFeature.Exit, false))
             {
                 platform_interface.Exit(dic);
@@ -207,7 +204,6 @@ namespace com.brabenor.platform
         public void Quit()
         {
             IDictionary dic = new Dictionary<string, object>();
-            PlatformInterface platform_interface = this.platform_interface;
             if ((platform_interface != null) && platform_interface.HasFeature(PlatformFeature.Quit, false))
             {
                 this.platform_interface.Quit(dic);
@@ -220,7 +216,6 @@ namespace com.brabenor.platform
 
         public bool IsMoreGameEnable()
         {
-            PlatformInterface platform_interface = this.platform_interface;
             if ((platform_interface != null) && platform_interface.HasFeature(PlatformFeature.MoreGame, false))
             {
                 return true;
@@ -230,7 +225,6 @@ namespace com.brabenor.platform
 
         public bool IsExitEnable()
         {
-            PlatformInterface platform_interface = this.platform_interface;
             if ((platform_interface != null) && platform_interface.HasFeature(PlatformFeature.ExitEnable, false))
             {
                 return true;
@@ -240,7 +234,6 @@ namespace com.brabenor.platform
 
         public PlatformLoginType GetPlatformLoginType()
         {
-            PlatformInterface platform_interface = this.platform_interface;
             if (platform_interface != null)
             {
                 PlatformLoginType type = platform_interface.GetPlatformLoginType();
@@ -264,7 +257,6 @@ namespace com.brabenor.platform
             JSONInput.Add(dic,InputKey.Platform, platform);
             JSONInput.Add(dic, InputKey.Login_Type, login_type);
            
-            PlatformInterface platform_interface = this.platform_interface;
             if (platform_interface != null)
             {
                 this.platform_interface.Login(dic);
@@ -280,7 +272,6 @@ namespace com.brabenor.platform
             IDictionary dic = new Dictionary<string, object>();
             JSONInput.Add(dic, InputKey.Platform, platform);
 
-            PlatformInterface platform_interface = this.platform_interface;
             if ((platform_interface != null) && platform_interface.HasFeature(PlatformFeature.BackToLogout, false))
             {
                 this.platform_interface.Logout(dic);
@@ -294,7 +285,6 @@ namespace com.brabenor.platform
             // Login type 10 marks an account switch and goes through the normal login path.
             JSONInput.Add(dic, InputKey.Login_Type, 10);
 
-            PlatformInterface platform_interface = this.platform_interface;
             if (platform_interface != null)
             {
                 this.platform_interface.Login(dic);
@@ -313,7 +303,6 @@ namespace com.brabenor.platform
         /// </summary>
         public bool IsInitOver()
         {
-            PlatformInterface platform_interface = this.platform_interface;
             if (platform_interface != null)
             { 
                 return platform_interface.IsInitOver();
@@ -348,7 +337,6 @@ namespace com.brabenor.platform
         /// </summary>
         public bool IsBackToLogin()
         {
-            PlatformInterface platform_interface = this.platform_interface;
             if (platform_interface != null)
             {
                 return platform_interface.HasFeature(PlatformFeature.BackToExit,false);
@@ -368,14 +356,12 @@ namespace com.brabenor.platform
 
         public bool HasFlag(PlatformFeature key)
         {
-            PlatformInterface platform_interface = this.platform_interface;
             return (platform_interface != null) && platform_interface.HasFeature(key, false);
         }
 
         public IDictionary GetUserData(IDictionary ji, int platform = -1)
         {
             JSONInput.Add(ji, InputKey.Platform, platform);
-            PlatformInterface platform_interface = this.platform_interface;
             if (platform_interface != null)
             {
                 return platform_interface.GetUserData(ji);
@@ -386,7 +372,6 @@ namespace com.brabenor.platform
         public void SetUserData(IDictionary ji, int platform = -1)
         {
             JSONInput.Add(ji, InputKey.Platform, platform);
-            PlatformInterface platform_interface = this.platform_interface;
             if (platform_interface != null)
             {
                 platform_interface.SetUserData(ji);

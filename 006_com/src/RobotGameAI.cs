@@ -314,9 +314,7 @@ public class RobotGameAI {
     void InitPlayers(IDictionary dic)
     {
         List<System.Object> list_players = dic["players"] as List<System.Object>;
-        // The local copy shadows the field. The player info comes from the match that StartMatch
-        // stored.
-        MatchResult match_result = this.match_result;
+        // The player info comes from the match that StartMatch stored.
         players = new WolfPlayer[list_players.Count];
         for (int i = 0; i < players.Length; i++)
         {
