@@ -39,7 +39,7 @@ namespace com.brabenor.platform
             {
                 // A random suffix gives the callback GameObject a name that is unlikely to clash
                 // with others in the scene.
-                this.platform_interface = this.AddPlatform<PlatformInterface>("Platforms" + UnityEngine.Random.Range(10000, 0x15b38));
+                this.platform_interface = this.AddPlatform<PlatformInterface>("Platforms" + UnityEngine.Random.Range(10000, 88888));
                 this.platform_interface.Init(this, platform_instance);
                 return this.platform_interface;
 

@@ -1,8 +1,8 @@
 namespace com.brabenor.platform
 {
     /// <summary>
-    /// Adapters return these ordinals as hex literals (LD91 is 44, Yijie 45, ZhiJian 46), so new
-    /// members belong only at the end.
+    /// Adapters report these ordinals as their platform type (LD91 is 44, Yijie 45, ZhiJian 46),
+    /// so new members belong only at the end.
     /// </summary>
     public enum Platform
     {

@@ -49,7 +49,7 @@ namespace com.brabenor.platform
         public int GetPlatformType()
         {
             // Numeric type for this channel.
-            return 7;
+            return (int)Platform.As;
         }
 
         public Dictionary<PlatformFeature, object> GetConfig(Dictionary<PlatformFeature, object> config)

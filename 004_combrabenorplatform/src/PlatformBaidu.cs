@@ -46,7 +46,7 @@ namespace com.brabenor.platform
         public int GetPlatformType()
         {
             // Numeric type for this channel; each adapter returns its own value.
-            return 4;
+            return (int)Platform.Baidu;
         }
 
         public Dictionary<PlatformFeature, object> GetConfig(Dictionary<PlatformFeature, object> config)

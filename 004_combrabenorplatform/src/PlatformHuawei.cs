@@ -53,7 +53,7 @@ namespace com.brabenor.platform
         public int GetPlatformType()
         {
             // Numeric type for this channel; keep it distinct.
-            return 11;
+            return (int)Platform.Huawei;
         }
 
         public Dictionary<PlatformFeature, object> GetConfig(Dictionary<PlatformFeature, object> config)

@@ -38,7 +38,7 @@ namespace com.brabenor.platform
         public int GetPlatformType()
         {
             // Numeric type for this channel; keep it distinct.
-            return 14;
+            return (int)Platform.KO;
         }
 
         public Dictionary<PlatformFeature, object> GetConfig(Dictionary<PlatformFeature, object> config)

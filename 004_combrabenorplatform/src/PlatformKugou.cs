@@ -37,7 +37,7 @@ namespace com.brabenor.platform
         public int GetPlatformType()
         {
             // Numeric type for this channel; keep it distinct.
-            return 15;
+            return (int)Platform.Kugou;
         }
 
         public Dictionary<PlatformFeature, object> GetConfig(Dictionary<PlatformFeature, object> config)

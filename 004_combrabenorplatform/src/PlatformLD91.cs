@@ -60,12 +60,11 @@ namespace com.brabenor.platform
         }
 
         /// <summary>
-        /// 0x2c is 44, the ordinal of Platform.LD91, so the enum order and this value must change
-        /// together.
+        /// The ordinal of Platform.LD91 (44), so inserting or reordering enum members changes it.
         /// </summary>
         public int GetPlatformType()
         {
-            return 0x2c;
+            return (int)Platform.LD91;
         }
 
         public Dictionary<PlatformFeature, object> GetConfig(Dictionary<PlatformFeature, object> config)

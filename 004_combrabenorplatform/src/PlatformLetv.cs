@@ -41,7 +41,7 @@ namespace com.brabenor.platform
         public int GetPlatformType()
         {
             // Numeric type for this channel; keep it distinct.
-            return 32;
+            return (int)Platform.Letv;
         }
 
         public Dictionary<PlatformFeature, object> GetConfig(Dictionary<PlatformFeature, object> config)

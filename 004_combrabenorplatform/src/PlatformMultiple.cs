@@ -74,7 +74,7 @@ namespace com.brabenor.platform
         /// </summary>
         public int GetPlatformType()
         {
-            return 48;
+            return (int)Platform.Multiple;
         }
 
         /// <summary>

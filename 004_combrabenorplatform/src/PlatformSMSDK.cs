@@ -40,7 +40,7 @@ namespace com.brabenor.platform
         public int GetPlatformType()
         {
             // Numeric type for this channel; keep it distinct from the other adapters' values.
-            return 26;
+            return (int)Platform.SMSDK;
         }
 
         public Dictionary<PlatformFeature, object> GetConfig(Dictionary<PlatformFeature, object> config)

@@ -55,7 +55,7 @@ namespace com.brabenor.platform
         /// </summary>
         public int GetPlatformType()
         {
-            return 0;
+            return (int)Platform.YJ;
         }
 
         public System.Collections.Generic.Dictionary<PlatformFeature, object> GetConfig(System.Collections.Generic.Dictionary<PlatformFeature, object> config)

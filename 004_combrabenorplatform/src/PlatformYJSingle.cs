@@ -46,7 +46,7 @@ namespace com.brabenor.platform
         public int GetPlatformType()
         {
             // Numeric type for this channel.
-            return 1;
+            return (int)Platform.YJSingle;
         }
 
         public Dictionary<PlatformFeature,object> GetConfig(Dictionary<PlatformFeature,object> config)

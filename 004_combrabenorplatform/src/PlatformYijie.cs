@@ -38,12 +38,11 @@ namespace com.brabenor.platform
         }
 
         /// <summary>
-        /// 0x2d is 45, the ordinal of Platform.Yijie, so inserting or reordering enum members
-        /// breaks this match.
+        /// The ordinal of Platform.Yijie (45), so inserting or reordering enum members changes it.
         /// </summary>
         public int GetPlatformType()
         {
-            return 0x2d;
+            return (int)Platform.Yijie;
         }
 
         public Dictionary<PlatformFeature, object> GetConfig(Dictionary<PlatformFeature, object> config)

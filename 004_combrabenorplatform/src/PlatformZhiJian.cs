@@ -49,11 +49,11 @@ namespace com.brabenor.platform
         }
 
         /// <summary>
-        /// 0x2e is 46, the ordinal of Platform.ZhiJian.
+        /// The ordinal of Platform.ZhiJian (46).
         /// </summary>
         public int GetPlatformType()
         {
-            return 0x2e;
+            return (int)Platform.ZhiJian;
         }
 
         public Dictionary<PlatformFeature, object> GetConfig(Dictionary<PlatformFeature, object> config)
