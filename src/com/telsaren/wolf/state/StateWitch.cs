@@ -42,8 +42,6 @@ namespace com.telsaren.wolf.state {
             index_posion = -1;
             if(time > 0)
             {
-                index_posion = -1;
-
                 WolfPlayer player = game.GetPlayer();
                 if(player.IsAlive() && player.IsRole(WolfPlayer.Role.Witch))
                 {
