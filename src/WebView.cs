@@ -380,11 +380,6 @@ public class WebView : MonoBehaviour
     }
     private UniWebViewEdgeInsets MyInsetsForScreenOreitation(UniWebView webView, UniWebViewOrientation orientation)
     {
-        // After these two lines top and left are always 0, and right and bottom equal the full
-        // helper width and height. With a 1080x1920 screen, right is UniWebViewHelper.screenWidth.
-        this.m_showSize.x = Screen.width;
-        this.m_showSize.y = Screen.height;
-
         var top = (int)((Screen.height - m_showSize.y) / Screen.height * UniWebViewHelper.screenHeight);
         var left = (int)((Screen.width - m_showSize.x) / Screen.width * UniWebViewHelper.screenWidth);
         var right = (int)(m_showSize.x / Screen.width * UniWebViewHelper.screenWidth);

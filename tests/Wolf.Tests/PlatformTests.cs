@@ -41,6 +41,10 @@ namespace Wolf.Tests
             Assert.Equal(42, ji["PlatformId"]);
             Assert.Equal("key", ji["AppKey"]);
             Assert.Equal("http://notify", ji["Params1"]);
+
+            IDictionary guopan = new Dictionary<string, object>();
+            Create("Platform", "Guopan", "Guopan_App_ID", "77", "Guopan_App_Key", "gk").InitPlatform(guopan);
+            Assert.Equal("77", guopan["PlatformId"]);
         }
 
         [Fact]

@@ -12,9 +12,7 @@ namespace com.brabenor.platform
         public void InitPlatform(IDictionary ji)
         {
             PlatformConfig pc = PlatformFactory.config;
-            // The key names are used as spelled in configuration, and they differ between the id
-            // and the key.
-            string appid = pc.GetValue("Guppan_App_ID");
+            string appid = pc.GetValue("Guopan_App_ID");
             string key = pc.GetValue("Guopan_App_Key");
             JSONInput.Add(ji, InputKey.PlatformId, appid);
             JSONInput.Add(ji, InputKey.AppKey, key);
